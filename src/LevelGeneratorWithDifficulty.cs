@@ -1,0 +1,699 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+/// <summary>
+/// Builds a level's layout, moves, hearts and goal items, either from fixed data for levels 1, 2,
+/// 11, 21, 31 and 41 or from a randomly rolled difficulty tier, then opens the matching scene.
+/// </summary>
+public class LevelGeneratorWithDifficulty : MonoBehaviour
+{
+	/// <summary>
+	/// Set in Start, so it stays null for any caller that runs before this component's first frame.
+	/// </summary>
+	public static LevelGeneratorWithDifficulty Instance { get; private set; }
+   	
+	void Start()
+	{
+		Instance = this;
+	}
+
+	/// <summary>
+	/// With no hearts left the button does nothing at all, not even the click sound.
+	/// </summary>
+	public void LoadLevelFromButton()
+	{
+		if (Game.Instance.Heart > 0)
+		{
+			LoadLevel(LoadLevelType.LOAD);
+		}
+	}
+
+	/// <summary>
+	/// Level data is rebuilt only on RELOAD, or on CREATE when no level has been built yet; a plain
+	/// LOAD reuses whatever Level.Instance already holds and only opens the scene.
+	/// </summary>
+	public void LoadLevel(LoadLevelType type)
+	{
+		List<CollectableItem> items = new List<CollectableItem>();
+
+		// These defaults survive only when no branch below overrides them; every level number
+		// reaches one branch, so colNum and rowNum are the only values always kept.
+		Difficulty enumDifficulty = Difficulty.I;
+		int colNum = 9;
+		int rowNum = 7;
+		int moves = 1;
+		int hearts = 1;
+		int mode = 1;
+		int requiredScore = 1;
+		string[] _object = new string[]{"Apple"};
+		int[] object_number = new int[]{2};
+		bool createDifficult = false;
+
+        if (((type == LoadLevelType.CREATE) && Level.Instance.RequiredItems == null) || (type == LoadLevelType.RELOAD))
+        {
+        	if (type == LoadLevelType.RELOAD)
+        	{
+        		// Mode here is the previous level's mode, read before Level.Instance is rebuilt
+        		// below.
+        		if (Level.Instance.Mode == 1)
+	        	{
+	        		UIController.Instance.levelLoadingScreen.SetActive(true);
+	        	}
+        	}
+
+        	if (Game.Instance.Level == 1)
+        	{
+        		moves = 4;
+				requiredScore = 10;
+				mode = 2;
+				hearts = 2;
+
+				string[] _objectL1 = new string[]{"Apple"};
+				int[] object_numberL1 = new int[]{4};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+        	}
+        	else if (Game.Instance.Level == 2)
+			{
+				moves = 7;
+				requiredScore = 10;
+				mode = 2;
+				hearts = 2;
+
+				string[] _objectL1 = new string[]{"Carrot", "Enemy"};
+				int[] object_numberL1 = new int[]{4, 5};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+			}
+			else if (Game.Instance.Level == 11)
+			{
+				moves = 9;
+				requiredScore = 12;
+				mode = 2;
+				hearts = 2;
+
+				string[] _objectL1 = new string[]{"Apple","Apple","Enemy"};
+				int[] object_numberL1 = new int[]{2,2,2};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+			}
+			else if (Game.Instance.Level == 21)
+			{
+				moves = 10;
+				requiredScore = 12;
+				mode = 2;
+				hearts = 1;
+
+				string[] _objectL1 = new string[]{"Corn", "Enemy", "Enemy"};
+				int[] object_numberL1 = new int[]{2,2,2};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+			}
+			else if (Game.Instance.Level == 31)
+			{
+				moves = 17;
+				requiredScore = 21;
+				mode = 2;
+				hearts = 1;
+
+				string[] _objectL1 = new string[]{"Tomato", "Blueberry", "Apple"};
+				int[] object_numberL1 = new int[]{2,2,2};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+			}
+			else if (Game.Instance.Level == 41)
+			{
+				moves = 15;
+				requiredScore = 18;
+				mode = 2;
+				hearts = 2;
+
+				string[] _objectL1 = new string[]{"Wheat", "Wheat", "Enemy"};
+				int[] object_numberL1 = new int[]{2,2,2};
+
+				_object = _objectL1;
+				object_number = object_numberL1;
+			}
+			else if (Game.Instance.Level >= 3 && Game.Instance.Level <= 10)
+			{
+				enumDifficulty = Difficulty.I;
+				createDifficult = true;
+			}
+			else if (Game.Instance.Level >= 12 && Game.Instance.Level <= 15)
+			{
+				// Two failures drop this level one tier and reset the counter, so the third
+				// attempt is easier and the count starts over.
+				if (Game.Instance.levelFailedNumber == 2)
+				{
+					enumDifficulty = Difficulty.I;
+					Game.Instance.levelFailedNumber = 0;
+				}
+				else
+				{
+					enumDifficulty = Difficulty.II;
+				}
+
+				createDifficult = true;
+			}
+			else if (Game.Instance.Level >= 16 && Game.Instance.Level <= 25)
+			{
+				// Unity's integer Random.Range excludes the maximum, so this yields only 0 or 1, a
+				// fifty-fifty pick between the two tiers.
+				int difficulty = Random.Range(0, 2);
+
+				if (Game.Instance.levelFailedNumber == 2)
+				{
+					enumDifficulty = Difficulty.I;
+					Game.Instance.levelFailedNumber = 0;	
+				}
+				else if (Game.Instance.levelFailedNumber != 2 && difficulty == 0)
+				{
+					enumDifficulty = Difficulty.II;
+				}
+				else if (Game.Instance.levelFailedNumber != 2 && difficulty == 1)
+				{
+					enumDifficulty = Difficulty.III;
+				}
+
+				createDifficult = true;
+
+			}
+			else if (Game.Instance.Level >= 26 && Game.Instance.Level <= 49)
+			{
+				int difficulty = Random.Range(0, 2);
+
+				if (Game.Instance.levelFailedNumber == 2)
+				{
+					enumDifficulty = Difficulty.II;
+					Game.Instance.levelFailedNumber = 0;
+				}
+				else if (Game.Instance.levelFailedNumber != 2 && difficulty == 0)
+				{
+					enumDifficulty = Difficulty.III;
+				}
+				else if (Game.Instance.levelFailedNumber != 2 && difficulty == 1)
+				{
+					enumDifficulty = Difficulty.IV;
+				}
+				createDifficult = true;
+			}
+			else
+			{
+				int difficulty = Random.Range(0, 2);
+
+				// From level 50 on, the last digit picks the tier, so every block of ten repeats
+				// the same difficulty curve; 53 and 56 are the hardest, 52 and 57 the easiest.
+				switch (Game.Instance.Level%10)
+				{
+					case 0:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.III;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.IV;
+							}
+					break;
+					case 1:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.IV;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.V;
+							}
+					break;
+					case 2:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.II;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.III;
+							}
+					break;
+					case 3:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.V;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.VI;
+							}
+					break;
+					case 4:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.IV;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.V;
+							}
+					break;
+					case 5:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.IV;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.V;
+							}
+					break;
+					case 6:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.V;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.VI;
+							}
+					break;
+					case 7:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.II;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.III;
+							}
+					break;
+					case 8:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.IV;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.V;
+							}
+					break;
+					case 9:
+							if (Game.Instance.levelFailedNumber == 2)
+							{
+								enumDifficulty = Difficulty.III;
+								Game.Instance.levelFailedNumber = 0;
+							}
+							else
+							{
+								enumDifficulty = Difficulty.IV;
+							}
+					break;
+				}
+
+				createDifficult = true;
+
+			}
+
+			if (createDifficult == true)
+			{
+				Level newLevel;
+
+				if (SceneManager.GetActiveScene().name == "Map")
+				{
+					newLevel = gameObject.AddComponent<Level>();
+				}
+				else
+				{
+					newLevel = new Level();
+				}
+
+				// This overwrites the Level chosen just above; the component added in the Map
+				// scene stays on the GameObject unused here.
+				newLevel = CreateLevelWithDifficulty(enumDifficulty);
+				// Passes the generated path count where the fixed branch passes requiredScore, so
+				// Create's second argument means different things on the two paths.
+				Level.Instance.Create(newLevel.Paths, newLevel.Moves, newLevel.Hearts, newLevel.Mode, colNum, rowNum, newLevel.RequiredItems);
+			}
+			else
+			{
+				for (int i = 0; i < _object.Length; i++)
+				{
+					items.Add(new CollectableItem(_object[i], GetImageNameOfTheObject(_object[i]), GetTagNameOfTheObject(_object[i]), 1, object_number[i]));
+				}
+				Level.Instance.Create(moves, requiredScore, hearts, mode, colNum, rowNum, items);
+			}
+
+        	if ((Game.Instance.Heart > 0) && (type == LoadLevelType.RELOAD) && (Level.Instance.Mode == 1))
+            {
+            	SoundController.Instance.PlaySound(SoundController.Instance.menuClick);
+				SceneManager.LoadScene("Level");
+            }
+            else if ((Game.Instance.Heart > 0) && (type == LoadLevelType.RELOAD) && (Level.Instance.Mode == 2))
+            {
+            	SoundController.Instance.PlaySound(SoundController.Instance.menuClick);
+
+	            // Only the fixed levels have their own scene; a mode 2 level with any other number
+	            // opens no scene.
+	            if (Game.Instance.Level == 1)
+	        	{
+					SceneManager.LoadScene("Level1");
+	        	}
+	        	else if (Game.Instance.Level == 2)
+	        	{
+					SceneManager.LoadScene("Level2");
+	        	}
+	        	else if (Game.Instance.Level == 11)
+	        	{
+					SceneManager.LoadScene("Level11");
+	        	}
+	        	else if (Game.Instance.Level == 21)
+	        	{
+					SceneManager.LoadScene("Level21");
+	        	}
+	        	else if (Game.Instance.Level == 31)
+	        	{
+					SceneManager.LoadScene("Level31");
+	        	}
+	        	else if (Game.Instance.Level == 41)
+	        	{
+					SceneManager.LoadScene("Level41");
+	        	}
+            }
+        }
+        else if ((Game.Instance.Heart > 0) && (type == LoadLevelType.LOAD) && (Level.Instance.Mode == 1))
+        {
+            SoundController.Instance.PlaySound(SoundController.Instance.menuClick);
+            MapUIManager.Instance.levelLoadingScreen.SetActive(true);
+			SceneManager.LoadScene("Level");
+        }
+        else if ((Game.Instance.Heart > 0) && (type == LoadLevelType.LOAD) && (Level.Instance.Mode == 2))
+        {
+        	SoundController.Instance.PlaySound(SoundController.Instance.menuClick);
+			MapUIManager.Instance.levelLoadingScreen.SetActive(true);
+
+        	if (Game.Instance.Level == 1)
+        	{
+				SceneManager.LoadScene("Level1");
+        	}
+        	else if (Game.Instance.Level == 2)
+        	{
+				SceneManager.LoadScene("Level2");
+        	}
+        	else if (Game.Instance.Level == 11)
+        	{
+				SceneManager.LoadScene("Level11");
+        	}
+        	else if (Game.Instance.Level == 21)
+        	{
+				SceneManager.LoadScene("Level21");
+        	}
+        	else if (Game.Instance.Level == 31)
+        	{
+				SceneManager.LoadScene("Level31");
+        	}
+        	else if (Game.Instance.Level == 41)
+        	{
+				SceneManager.LoadScene("Level41");
+        	}
+        }
+	}
+
+
+	/// <summary>
+	/// Returns itemNumber goal names followed by enemyNumber "Enemy" entries, e.g. (2, 3) gives two
+	/// fruits then three enemies.
+	/// </summary>
+	public string[] SelectObjects(int itemNumber, int enemyNumber)
+	{
+		string[] object_nums = new string[]{"Tomato", "Pepper", "Strawberry", "Carrot", "Corn", "Wheat", "Apple", "Blueberry", "Eggplant"};
+		string[] selectedObject = new string[3];
+
+		// Draws three fruit kinds, possibly repeated, so one level's goals use at most three
+		// kinds, and entries in the result may duplicate.
+		for (int i = 0; i < 3; i++) 
+        {
+			selectedObject[i] = object_nums[Random.Range(0, object_nums.Length)];
+		}
+
+		string[] items = new string[itemNumber + enemyNumber];
+
+		for (int i = 0; i < itemNumber; i++)
+		{
+			items[i] = selectedObject[Random.Range(0, selectedObject.Length)];
+		}
+
+		for (int i = itemNumber; i < itemNumber + enemyNumber; i++)
+		{
+			items[i] = "Enemy";
+		}
+
+		return items;
+	}
+
+
+	public string GetImageNameOfTheObject(string itemName)
+	{
+		if (itemName == "Tomato")
+		{
+			return "object01";
+		}
+		else if (itemName == "Pepper")
+		{
+			return "object02";
+		}
+		else if (itemName == "Strawberry")
+		{
+			return "object03";
+		}
+		else if (itemName == "Enemy")
+		{
+			return "object04";
+		}
+		else if (itemName == "Carrot")
+		{
+			return "object05";
+		}
+		else if (itemName == "Corn")
+		{
+			return "object06";
+		}
+		else if (itemName == "Wheat")
+		{
+			return "object07";
+		}
+		else if (itemName == "Apple")
+		{
+			return "object08";
+		}
+		else if (itemName == "Blueberry")
+		{
+			return "object09";
+		}
+		else if (itemName == "Eggplant")
+		{
+			return "object10";
+		}
+		else
+		{
+			// Unknown names give a null image name, which is then stored in the CollectableItem
+			// unchanged.
+			return null;
+		}
+	}
+
+	public string GetTagNameOfTheObject(string itemName)
+	{
+		if (itemName == "Enemy")
+		{
+			return "Enemy";
+		}
+		else
+		{
+			return "CollectableItem";
+		}
+	}
+
+
+	/// <summary>
+	/// Rolls one level's settings for a tier; all ranges use Unity's exclusive integer maximum,
+	/// e.g. Random.Range(15, 21) gives 15 to 20 paths.
+	/// </summary>
+	public Level CreateLevelWithDifficulty(Difficulty difficulty)
+	{
+		List<CollectableItem> items = new List<CollectableItem>();
+		int colNum = 9;
+		int rowNum = 7;
+
+		int pathNumber = 1;
+		int moveNumber = 1;
+		int requiredScore = 1;
+		int hearts = 1;
+		int mode = 1;
+		int mode_1_item_enemy_score = 1;
+		string[] _object = new string[]{"Apple"};
+		int[] object_number = new int[]{2};
+
+		if (difficulty == Difficulty.I)
+		{
+			mode = 1;
+			pathNumber = Random.Range(15, 21);
+			// Upper bound is the rolled path count, exclusive, so moves are always fewer than
+			// paths, e.g. 17 paths gives 12 to 16 moves.
+			moveNumber = Random.Range(12, pathNumber);
+			requiredScore = 1;
+			mode_1_item_enemy_score = 1;
+			hearts = mode_1_item_enemy_score + 1;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 2, 6, 2);
+		}
+		else if (difficulty == Difficulty.II)
+		{
+			mode = 1;
+			pathNumber = Random.Range(24, 31);
+			moveNumber = Random.Range(22, 25);
+			requiredScore = 2;
+			mode_1_item_enemy_score = 3;
+			hearts = 3;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 3, 7, 2);
+		}
+		else if (difficulty == Difficulty.III)
+		{
+			mode = 1;
+			pathNumber = Random.Range(32, 43);
+			moveNumber = Random.Range(31, 34);
+			// Gives 3 or 4 goal items, so enemies are 5 or 6 and hearts 4 or 5.
+			requiredScore = (Random.Range(3, 5));
+			mode_1_item_enemy_score = requiredScore + 2;
+			hearts = mode_1_item_enemy_score - 1;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 3, 8, 2);
+		}
+		else if (difficulty == Difficulty.IV)
+		{
+			mode = 1;
+			pathNumber = Random.Range(45, 51);
+			moveNumber = Random.Range(37, 39);
+ 			requiredScore = (Random.Range(5, 7));
+			// This range has a single value, so enemies are always requiredScore + 2.
+			mode_1_item_enemy_score = Random.Range(requiredScore + 2, requiredScore + 3);
+			hearts = mode_1_item_enemy_score - 2;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 4, 11, 3);
+		}
+		else if (difficulty == Difficulty.V)
+		{
+			mode = 1;
+			pathNumber = Random.Range(45, 51);
+			moveNumber = Random.Range(37, 39);
+ 			requiredScore = (Random.Range(5, 7));
+			mode_1_item_enemy_score = Random.Range(requiredScore + 3, requiredScore + 4);
+			hearts = mode_1_item_enemy_score - 3;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 4, 11, 2);
+		}
+		else if (difficulty == Difficulty.VI)
+		{
+			mode = 1;
+			pathNumber = Random.Range(55, 63);
+			moveNumber = Random.Range(44, 49);
+ 			// Always 7; with the single-value range below that means 10 enemies and 6 hearts.
+ 			requiredScore = (Random.Range(7, 8));
+			mode_1_item_enemy_score = Random.Range(requiredScore + 3, requiredScore + 4);
+			hearts = mode_1_item_enemy_score - 4;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 5, 11, 2);
+		}
+		else if (difficulty == Difficulty.BoosterA)
+		{
+			mode = 1;
+			pathNumber = Random.Range(40, 46);
+			moveNumber = Random.Range(38, 41);
+ 			requiredScore = (Random.Range(5, 7));
+			// Hearts reduce to requiredScore, 5 or 6, while enemies are 14 or 15.
+			mode_1_item_enemy_score = requiredScore + 9;
+			hearts = mode_1_item_enemy_score - 9;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 4, 11, 4);
+		}
+		else if (difficulty == Difficulty.BoosterB)
+		{
+			mode = 1;
+			pathNumber = Random.Range(45, 51);
+			moveNumber = Random.Range(32, 36);
+ 			requiredScore = (Random.Range(5, 7));
+			mode_1_item_enemy_score = Random.Range(requiredScore + 2, requiredScore + 3);
+			hearts = mode_1_item_enemy_score - 2;
+			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			object_number = CreateObjectNumbers(_object, 4, 11, 3);
+		}
+
+    	for (int i = 0; i < _object.Length; i++)
+		{
+			items.Add(new CollectableItem(_object[i], GetImageNameOfTheObject(_object[i]), GetTagNameOfTheObject(_object[i]), 1, object_number[i]));
+		}
+		Level newLevel;
+
+		// The Level must exist as a component in the Map scene; elsewhere a bare instance is made
+		// with new, outside any GameObject.
+		if (SceneManager.GetActiveScene().name == "Map")
+		{
+			newLevel = gameObject.AddComponent<Level>();
+		}
+		else
+		{
+			newLevel = new Level();
+		}
+
+		newLevel.Create(pathNumber, moveNumber, hearts, mode, colNum, rowNum, items);
+		return newLevel;
+	}
+
+	/// <summary>
+	/// Rolls a count per entry in [minNumber, maxNumber), then makes each enemy count slightly
+	/// lower than a fruit count.
+	/// </summary>
+	private int[] CreateObjectNumbers(string[] _object, int minNumber, int maxNumber, int enemyGap)
+	{
+		int[] object_number = new int[_object.Length];
+
+		for (int i = 0; i < _object.Length; i++)
+		{
+			object_number[i] = Random.Range(minNumber, maxNumber);
+		}
+
+		for (int i = 0; i < object_number.Length; i++)
+        {
+        	if (_object[i] == "Enemy")
+        	{
+        		// Every non-enemy entry overwrites the enemy's count, so the last fruit in the
+        		// array decides it; with fruits last at 6 and gap 2 the enemy needs 4 or 5.
+        		for (int j = 0; j < object_number.Length; j++)
+        		{
+        			if (_object[j] != "Enemy")
+					{
+						// With a fruit count of 1 or 2 and gap 2 this range can reach zero or
+						// below.
+						object_number[i] = Random.Range(object_number[j] - enemyGap, object_number[j]);
+					}
+        		}
+        	}
+        }
+
+		return object_number;
+	}
+
+}
