@@ -63,11 +63,14 @@ public class GameMechanicController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        
+        if (Level.Instance.Mode == 3)
+        {
+            DecreaseTime();
+        }
     }
 
     /// <summary>
-    /// It is available for first and second mode. Decrease time of timer and game end when time is up.
+    /// It is available for the timed mode (three). Decrease time of timer and game end when time is up.
     /// </summary>
     public void DecreaseTime()
     {

@@ -30,7 +30,7 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Level data is rebuilt only on RELOAD, or on CREATE when no level has been built yet; a plain
+	/// Level data is rebuilt only on RELOAD, or on CREATE when no level or the timed level has been built; a plain
 	/// LOAD reuses whatever Level.Instance already holds and only opens the scene.
 	/// </summary>
 	public void LoadLevel(LoadLevelType type)
@@ -50,7 +50,7 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 		int[] object_number = new int[]{2};
 		bool createDifficult = false;
 
-        if (((type == LoadLevelType.CREATE) && Level.Instance.RequiredItems == null) || (type == LoadLevelType.RELOAD))
+        if (((type == LoadLevelType.CREATE) && (Level.Instance.RequiredItems == null || Level.Instance.Mode == 3)) || (type == LoadLevelType.RELOAD))
         {
         	if (type == LoadLevelType.RELOAD)
         	{

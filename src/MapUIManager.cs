@@ -1030,7 +1030,7 @@ public class MapUIManager : MonoBehaviour
 
                     if (!isFound)
                     {
-                        requiredItems.Add(requiredItem);
+                        requiredItems.Add((CollectableItem)requiredItem.Clone());
                     }
                 }
             }

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Starts a purchase when the pointer goes down on the button this is attached to. The product is
@@ -12,11 +13,18 @@ public class ShopButtonManager : MonoBehaviour, IPointerDownHandler
 
     public void OnPointerDown(PointerEventData eventData)
     {
-        // Checked first, so an offline tap shows only the warning popup, with no click sound and
-        // no purchase call.
+        // Checked first, so an offline tap shows only the warning popup of the scene's own UI,
+        // with no click sound and no purchase call.
         if(Application.internetReachability == NetworkReachability.NotReachable)
         {
-            MapUIManager.Instance.ShowNetConnectionPopup();
+            if (SceneManager.GetActiveScene().name == "Map")
+            {
+                MapUIManager.Instance.ShowNetConnectionPopup();
+            }
+            else
+            {
+                UIController.Instance.ShowNetConnectionPopup();
+            }
         }
         else
         {

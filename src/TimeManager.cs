@@ -8,6 +8,7 @@ using UnityEngine.UI;
 public class TimeManager : MonoBehaviour
 {
     public DateTime webTime;
+    public string timeServerUrl = "http://services.example/t";
     private float nextActionTime = 0.0f;
     private float period = 60f;
 
@@ -51,7 +52,7 @@ public class TimeManager : MonoBehaviour
 
     IEnumerator Connect()
     {
-        using (WWW www = new WWW("http://services.example/t"))
+        using (WWW www = new WWW(timeServerUrl))
         {
             yield return www;
             // The response must start with 19 characters in dd/MM/yyyy HH:mm:ss form. Shorter text

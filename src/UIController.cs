@@ -133,11 +133,10 @@ public class UIController : MonoBehaviour
                 goldShopScroll.transform.GetChild(0).GetComponent<RectTransform>().anchoredPosition = new Vector3(0f, 2500f, 0f);
             }
 
-            // The back key closes the shop through MapUIManager, not through this class's
-            // HideGoldShop.
+            // The back key closes the shop.
             if (Input.GetKeyDown(KeyCode.Escape))
             {
-                MapUIManager.Instance.HideGoldShop();
+                HideGoldShop();
             }
         }
     }

@@ -1,0 +1,7 @@
+public enum BoosterType
+{
+    BOOSTER1,
+    BOOSTER2,
+    BOOSTER3,
+    BOOSTER4
+}

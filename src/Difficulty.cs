@@ -1,0 +1,11 @@
+public enum Difficulty
+{
+    I,
+    II,
+    III,
+    IV,
+    V,
+    VI,
+    BoosterA,
+    BoosterB
+}

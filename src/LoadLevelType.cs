@@ -1,0 +1,6 @@
+public enum LoadLevelType
+{
+    CREATE,
+    LOAD,
+    RELOAD
+}

@@ -1,0 +1,5 @@
+public enum MatrixProperty
+{
+    Row,
+    Column
+}

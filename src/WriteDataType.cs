@@ -1,0 +1,9 @@
+public enum WriteDataType
+{
+    General,
+    Gameplay,
+    Level,
+    IAP,
+    Setting,
+    All
+}
