@@ -252,7 +252,7 @@ public class DataSaveManager : MonoBehaviour
     private void ReadDataFromCloud(string cloudData)
     {
         #region General
-        string[] generalData = DecryptData(cloudData, "");
+        string[] generalData = DecryptData(cloudData, "GENERAL_DATA_KEY");
         DateTime firstPlayTime;
         float totalPlayTime;
         int level;

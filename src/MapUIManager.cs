@@ -235,7 +235,7 @@ public class MapUIManager : MonoBehaviour
 
             // The label is set from the index, so the number shown always matches the order the
             // buttons were found in.
-            levelPoints[i].transform.GetComponentInChildren<TextMeshProUGUI>().SetText("" + (i + 1));
+            levelPoints[i].transform.GetComponentInChildren<TextMeshProUGUI>(true).SetText("" + (i + 1));
         }
     }
 

@@ -119,10 +119,8 @@ namespace GooglePlayGames
 
             public void Authenticate(Action<bool> callback)
             {
-                if (!SignInFails)
-                {
-                    authenticated = true;
-                }
+                // A refused sign-in leaves the player signed out, as the service does.
+                authenticated = !SignInFails;
                 if (DebugLogEnabled)
                 {
                     Debug.Log(authenticated ? "Play Games: signed in" : "Play Games: sign-in failed");
