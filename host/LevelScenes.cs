@@ -160,24 +160,7 @@ public static partial class Scenes
             Slides(boosterShops[i]);
         }
 
-        // The gold shop as in the Map: ShopContent is GoldShopScroll's first child.
-        GameObject goldShop = Build.Image("GoldShop", foreground).At(0, 0, 1080, 1920);
-        GameObject goldAmountInShop = Build.Text("GoldAmountInShop", goldShop).At(0, 850, 300, 80);
-        Build.Button("GoldShopCloseButton", goldShop, "Close").At(470, 850, 80, 80);
-        GameObject goldShopScroll = Build.Object("GoldShopScroll", goldShop).At(0, -100, 1000, 1600);
-        GameObject shopContent = Build.Object("ShopContent", goldShopScroll).At(0, 40, 1000, 3200);
-        GameObject goldenPack = Build.Image("GoldenPack", shopContent).At(0, 1400, 900, 400);
-        Build.Button("BuyGoldenPack", goldenPack, "Starter pack: 50 gold, 5 of each booster").AddComponent<ShopButtonManager>();
-        string[] packs = { "60 gold, 1 of each booster", "100 gold, 3 of each booster", "250 gold, 5 of each booster", "500 gold, 10 of each booster" };
-        int[] golds = { 15, 50, 100, 250, 500, 1000 };
-        for (int i = 1; i <= 4; i++)
-        {
-            Build.Button("BuyPack" + i, shopContent, packs[i - 1]).At(0, 1100 - 250 * i, 900, 220).AddComponent<ShopButtonManager>();
-        }
-        for (int i = 1; i <= 6; i++)
-        {
-            Build.Button("Option" + i + "Button", shopContent, golds[i - 1] + " gold").At(0, -100 - 200 * i, 900, 180).AddComponent<ShopButtonManager>();
-        }
+        GameObject goldShop = GoldShop(foreground, out GameObject goldAmountInShop, out GameObject goldShopScroll);
 
         GameObject infoPopup = Popup(foreground, "InfoPopup", "Purchase completed");
         GameObject netConnectionPopup = Popup(foreground, "NetConnectionPopup", "No internet connection");

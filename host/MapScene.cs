@@ -62,24 +62,7 @@ public static partial class Scenes
         Build.Button("SettingsCloseButton", settingsPopup).At(360, 410, 80, 80);
         Build.Hide(settingsPopup);
 
-        GameObject goldShop = Build.Image("GoldShop", ui).At(0, 0, 1080, 1920);
-        GameObject goldAmountInShop = Build.Text("GoldAmountInShop", goldShop).At(0, 850, 300, 80);
-        Build.Button("GoldShopCloseButton", goldShop).At(470, 850, 80, 80);
-        GameObject goldShopScroll = Build.Object("GoldShopScroll", goldShop).At(0, -100, 1000, 1600);
-        GameObject shopContent = Build.Object("ShopContent", goldShopScroll).At(0, 40, 1000, 3200);
-        GameObject goldenPack = Build.Image("GoldenPack", shopContent).At(0, 1400, 900, 400);
-        Build.Text("GoldenPackText", goldenPack, "Starter pack: 50 gold, 5 of each booster");
-        Build.Button("BuyGoldenPack", goldenPack, "Buy").At(0, -120, 300, 100).AddComponent<ShopButtonManager>();
-        string[] packs = { "60 gold, 1 of each booster", "100 gold, 3 of each booster", "250 gold, 5 of each booster", "500 gold, 10 of each booster" };
-        string[] golds = { "15", "50", "100", "250", "500", "1000" };
-        for (int i = 1; i <= 4; i++)
-        {
-            Build.Button("BuyPack" + i, shopContent, packs[i - 1]).At(0, 1100 - 250 * i, 900, 220).AddComponent<ShopButtonManager>();
-        }
-        for (int i = 1; i <= 6; i++)
-        {
-            Build.Button("Option" + i + "Button", shopContent, golds[i - 1] + " gold").At(0, -100 - 200 * i, 900, 180).AddComponent<ShopButtonManager>();
-        }
+        GameObject goldShop = GoldShop(ui, out GameObject goldAmountInShop, out GameObject goldShopScroll);
 
         GameObject heartShop = Build.Popup("HeartShop", ui).At(0, 0, 800, 900);
         Build.Text("GoldAmount", Build.Image("GoldAmountInfo", heartShop).At(0, 350, 300, 80));
@@ -216,6 +199,33 @@ public static partial class Scenes
         tutorial.chatBubble = chatBubble;
         tutorial.texts = new GameObject[0];
         tutorial.arrows = new GameObject[0];
+    }
+
+    /// <summary>
+    /// The gold shop of the Map and the level scenes: ShopContent is GoldShopScroll's first child,
+    /// and the buy buttons carry ShopButtonManager under the names it knows.
+    /// </summary>
+    private static GameObject GoldShop(GameObject parent, out GameObject goldAmountInShop, out GameObject goldShopScroll)
+    {
+        GameObject goldShop = Build.Image("GoldShop", parent).At(0, 0, 1080, 1920);
+        goldAmountInShop = Build.Text("GoldAmountInShop", goldShop).At(0, 850, 300, 80);
+        Build.Button("GoldShopCloseButton", goldShop).At(470, 850, 80, 80);
+        goldShopScroll = Build.Object("GoldShopScroll", goldShop).At(0, -100, 1000, 1600);
+        GameObject shopContent = Build.Object("ShopContent", goldShopScroll).At(0, 40, 1000, 3200);
+        GameObject goldenPack = Build.Image("GoldenPack", shopContent).At(0, 1400, 900, 400);
+        Build.Text("GoldenPackText", goldenPack, "Starter pack: 50 gold, 5 of each booster");
+        Build.Button("BuyGoldenPack", goldenPack, "Buy").At(0, -120, 300, 100).AddComponent<ShopButtonManager>();
+        string[] packs = { "60 gold, 1 of each booster", "100 gold, 3 of each booster", "250 gold, 5 of each booster", "500 gold, 10 of each booster" };
+        string[] golds = { "15", "50", "100", "250", "500", "1000" };
+        for (int i = 1; i <= 4; i++)
+        {
+            Build.Button("BuyPack" + i, shopContent, packs[i - 1]).At(0, 1100 - 250 * i, 900, 220).AddComponent<ShopButtonManager>();
+        }
+        for (int i = 1; i <= 6; i++)
+        {
+            Build.Button("Option" + i + "Button", shopContent, golds[i - 1] + " gold").At(0, -100 - 200 * i, 900, 180).AddComponent<ShopButtonManager>();
+        }
+        return goldShop;
     }
 
     /// <summary>

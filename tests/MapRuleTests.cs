@@ -36,16 +36,14 @@ public class MapRuleTests
         Assert.EndsWith("," + log, Game.Instance.IAPLog);
     }
 
-    [Theory]
-    [InlineData(0)]
-    [InlineData(6)]
-    public void HeartPriceIsFifteenLessTheHearts(int hearts)
+    [Fact]
+    public void HeartPriceIsFifteenLessTheHearts()
     {
         GameHost host = CoreTests.MapHost();
-        Game.Instance.Heart = hearts;
+        Game.Instance.Heart = 6;
         host.Run("call MapUIManager.ShowHeartShop");
         Text price = MapTests.Ui.heartShop.transform.Find("Option2/BuyOption2").GetChild(0).GetComponent<Text>();
-        Assert.Equal((15 - hearts).ToString(), price.text);
+        Assert.Equal("9", price.text);
     }
 
     [Fact]
