@@ -160,7 +160,7 @@ public class CoreTests
     {
         new GameHost(TempPrefs());
         TimeManager.Instance.GetTimeFromWeb();
-        for (int i = 0; i < 200 && TimeManager.Instance.webTime == default; i++)
+        for (int i = 0; i < 500 && TimeManager.Instance.webTime == default; i++)
         {
             Thread.Sleep(10);
             Engine.Frame();
