@@ -84,15 +84,6 @@ public static class Build
     }
 
     /// <summary>
-    /// A popup that AnimationManager shows and hides by fading: active, but transparent until shown.
-    /// </summary>
-    public static GameObject Popup(string name, GameObject parent)
-    {
-        GameObject go = Image(name, parent);
-        return go;
-    }
-
-    /// <summary>
     /// Makes every Image and Text in a popup transparent, as AnimationManager leaves a hidden one.
     /// Call it once the popup's children are built.
     /// </summary>

@@ -118,7 +118,7 @@ public static partial class Scenes
         GameObject continueButton = Build.Button("NextButton", levelCompletedPopup, "Continue").At(0, -300, 300, 100);
         Slides(levelCompletedPopup);
 
-        GameObject offerPopup = Build.Popup("OfferPopup", foreground).At(0, 0, 800, 900);
+        GameObject offerPopup = Build.Image("OfferPopup", foreground).At(0, 0, 800, 900);
         Build.Text("InfoText", offerPopup).At(0, 300);
         Build.Text("OfferText", offerPopup).At(0, 100);
         Build.Text("OfferPriceText", Build.Button("ContinueButton", offerPopup, "Continue").At(0, -150, 300, 100)).At(100, 0);

@@ -52,7 +52,7 @@ public static partial class Scenes
         GameObject chatBubble = Build.Image("ChatBubble", ui).At(100, -450, 500, 200);
         Build.Text("ChatText", chatBubble, "Tap the golden stone to play!");
 
-        GameObject settingsPopup = Build.Popup("SettingsPopup", ui).At(0, 0, 800, 900);
+        GameObject settingsPopup = Build.Image("SettingsPopup", ui).At(0, 0, 800, 900);
         Build.Text("SettingsTitle", settingsPopup, "Settings").At(0, 380);
         Build.Text("Label", Build.Scrollbar("MusicOnOff", settingsPopup).At(100, 200, 200, 60), "Music");
         Build.Text("Label", Build.Scrollbar("SoundOnOff", settingsPopup).At(100, 80, 200, 60), "Sound");
@@ -64,7 +64,7 @@ public static partial class Scenes
 
         GameObject goldShop = GoldShop(ui, out GameObject goldAmountInShop, out GameObject goldShopScroll);
 
-        GameObject heartShop = Build.Popup("HeartShop", ui).At(0, 0, 800, 900);
+        GameObject heartShop = Build.Image("HeartShop", ui).At(0, 0, 800, 900);
         Build.Text("GoldAmount", Build.Image("GoldAmountInfo", heartShop).At(0, 350, 300, 80));
         Build.Button("BuyOption1", Build.Image("Option1", heartShop).At(0, 100, 600, 200), "Watch ad");
         Build.Button("BuyOption2", Build.Image("Option2", heartShop).At(0, -150, 600, 200), "");
@@ -83,7 +83,7 @@ public static partial class Scenes
         Build.Button("DeleteDataButton", developerPopup, "Delete data").At(0, -750, 250, 90);
         Build.Button("DeveloperCloseButton", developerPopup, "Close").At(300, -750, 250, 90);
 
-        GameObject levelPopup = Build.Popup("LevelPopup", ui).At(0, 0, 800, 900);
+        GameObject levelPopup = Build.Image("LevelPopup", ui).At(0, 0, 800, 900);
         Build.Text("HeaderText", levelPopup).At(0, 350, 600, 100);
         RequiredImages(levelPopup);
         Build.Button("PlayButton", levelPopup, "Play").At(0, -300, 400, 120);
@@ -95,7 +95,7 @@ public static partial class Scenes
         GameObject heartRewardPopup = Popup(ui, "HeartRewardPopup", "You got a heart");
         GameObject rewardVideoPopup = Popup(ui, "RewardVideoPopup", "Watch a video for a reward");
 
-        GameObject boosterRewardPopup = Build.Popup("BoosterRewardPopup", ui).At(0, 0, 700, 700);
+        GameObject boosterRewardPopup = Build.Image("BoosterRewardPopup", ui).At(0, 0, 700, 700);
         Build.Text("AmountText", boosterRewardPopup).At(0, -150, 300, 100);
         string[] rewards = { "RewardHammer", "RewardJump", "RewardPlus", "RewardSwap", "RewardHeart", "RewardCoin" };
         GameObject[] rewardIcons = new GameObject[rewards.Length];
@@ -107,7 +107,7 @@ public static partial class Scenes
         Build.Button("BoosterRewardOkButton", boosterRewardPopup, "OK").At(0, -280, 300, 100);
         Build.Hide(boosterRewardPopup);
 
-        GameObject dailyRewardPopup = Build.Popup("DailyRewardPopup", ui).At(0, 0, 900, 800);
+        GameObject dailyRewardPopup = Build.Image("DailyRewardPopup", ui).At(0, 0, 900, 800);
         string[] dayRewards = { "Hammer", "Jump", "Plus", "Gold" };
         for (int i = 1; i <= 4; i++)
         {
@@ -119,7 +119,7 @@ public static partial class Scenes
         Build.Button("DoubleRewardButton", dailyRewardPopup, "Double (ad)").At(180, -250, 300, 110);
         Build.Hide(dailyRewardPopup);
 
-        GameObject countdownLevelPopup = Build.Popup("CountdownLevelPopup", ui).At(0, 0, 800, 900);
+        GameObject countdownLevelPopup = Build.Image("CountdownLevelPopup", ui).At(0, 0, 800, 900);
         Build.Text("CountdownTitle", countdownLevelPopup, "Timed level").At(0, 350, 600, 100);
         RequiredImages(countdownLevelPopup);
         Build.Text("Time", Build.Image("Countdown", countdownLevelPopup).At(0, -300, 400, 120));
@@ -127,7 +127,7 @@ public static partial class Scenes
         Build.Button("CountdownCloseButton", countdownLevelPopup).At(360, 410, 80, 80);
         Build.Hide(countdownLevelPopup);
 
-        GameObject cloudPopup = Build.Popup("CloudPopup", ui).At(0, 0, 800, 700);
+        GameObject cloudPopup = Build.Image("CloudPopup", ui).At(0, 0, 800, 700);
         Build.Text("CloudInfo", cloudPopup).At(0, 150, 700, 200);
         Build.Button("CloudSaveButton", cloudPopup, "Save").At(-180, -150, 300, 110);
         Build.Button("CloudLoadButton", cloudPopup, "Load").At(180, -150, 300, 110);
@@ -245,7 +245,7 @@ public static partial class Scenes
     /// </summary>
     private static GameObject Popup(GameObject parent, string name, string message)
     {
-        GameObject popup = Build.Popup(name, parent).At(0, 0, 700, 500);
+        GameObject popup = Build.Image(name, parent).At(0, 0, 700, 500);
         Build.Text("Message", popup, message).At(0, 80, 600, 200);
         Build.Button(name.Replace("Popup", "OkButton"), popup, "OK").At(0, -150, 300, 100);
         Build.Hide(popup);

@@ -261,7 +261,6 @@ namespace UnityEngine
                 {
                     case WaitForSeconds _: return Time.time >= resumeAt;
                     case AsyncOperation operation: return operation.isDone;
-                    case CustomYieldInstruction custom: return !custom.keepWaiting;
                     case Coroutine coroutine: return coroutine.done;
                     default: return FrameCount > yieldedFrame;
                 }
