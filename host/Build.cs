@@ -32,11 +32,6 @@ public static class Build
         return go;
     }
 
-    public static T With<T>(this GameObject go) where T : Component
-    {
-        return go.AddComponent<T>();
-    }
-
     public static GameObject Text(string name, GameObject parent, string text = "", bool active = true)
     {
         GameObject go = Object(name, parent, active);

@@ -57,6 +57,7 @@ public class GameHost
                 case "wait": Engine.Wait(float.Parse(words[1], CultureInfo.InvariantCulture)); output.WriteLine("waited " + words[1] + " s"); break;
                 case "show": Show(); break;
                 case "board": output.Write(Scenes.Board()); break;
+                case "scroll": Scroll(float.Parse(words[1], CultureInfo.InvariantCulture)); break;
                 case "net": Net(words[1] == "on"); break;
                 case "signin": PlayGamesPlatform.SignInFails = words[1] == "fail"; output.WriteLine("sign-in will " + (words[1] == "fail" ? "fail" : "succeed")); break;
                 case "quit": Quit(); break;
@@ -122,7 +123,6 @@ public class GameHost
         if (type == typeof(int)) return int.TryParse(arg, out int i) ? i : null;
         if (type == typeof(float)) return float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out float f) ? f : null;
         if (type == typeof(bool)) return bool.TryParse(arg, out bool b) ? b : null;
-        if (type.IsEnum) return Enum.TryParse(type, arg, out object e) ? e : null;
         return null;
     }
 
@@ -177,6 +177,24 @@ public class GameHost
         output.WriteLine(name + " = " + text);
     }
 
+    /// <summary>
+    /// A drag of the map: DY is added to the map content's y (negative shows higher levels), then a
+    /// frame runs, so the game's own clamp and background hiding follow.
+    /// </summary>
+    private void Scroll(float dy)
+    {
+        GameObject maps = GameObject.Find("Maps");
+        if (maps == null)
+        {
+            output.WriteLine("no visible Maps");
+            return;
+        }
+        Vector3 position = maps.transform.localPosition;
+        maps.transform.localPosition = new Vector3(position.x, position.y + dy, position.z);
+        Engine.Frame();
+        output.WriteLine("map at y " + maps.transform.localPosition.y);
+    }
+
     private void Net(bool on)
     {
         Application.internetReachability = on ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable;
@@ -219,6 +237,7 @@ public class GameHost
         output.WriteLine("Game: Level " + game.Level + ", Gold " + game.Gold + ", Heart " + game.Heart + ", Star " + game.Star
             + ", Boosters " + game.Booster1 + "/" + game.Booster2 + "/" + game.Booster3 + "/" + game.Booster4
             + ", Music " + game.Music + ", Sound " + game.Sound + ", DailyRewardDay " + game.DailyRewardDay);
+        output.WriteLine("Playing: " + string.Join(", ", Engine.Objects.SelectMany(g => g.GetComponents<AudioSource>()).Where(a => a.isPlaying).Select(a => a.clip.name)));
     }
 
     private static int Depth(Transform transform)

@@ -20,6 +20,18 @@ public class AwardManager : MonoBehaviour
     }
 
     /// <summary>
+    /// While the heart bar is full the refill clock stays at now, so a heart spent from a full bar
+    /// comes back after a whole refill period.
+    /// </summary>
+    private void Update()
+    {
+        if (Game.Instance.Heart >= 7)
+        {
+            Game.Instance.LastFreeHeartRewardTime = DateTime.Now;
+        }
+    }
+
+    /// <summary>
     /// Gives a heart for each whole refill period since LastFreeHeartRewardTime and moves that time
     /// on by the periods given. Returns the seconds left to the next free heart.
     /// </summary>

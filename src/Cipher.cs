@@ -5,8 +5,8 @@ using System.Text;
 /// <summary>
 /// AES-256 (CBC, PKCS7) with an HMAC-SHA256 over the IV and cipher bytes. Both keys come from
 /// SHA-512 of the key string's UTF-8 bytes (first half AES, second half HMAC). The output is
-/// Base64 of IV (16 bytes) + cipher bytes + HMAC (32 bytes), so it is plain ASCII. Decrypt throws
-/// a CryptographicException for a wrong key, damaged data or text that is not Base64.
+/// Base64 of IV (16 bytes) + cipher bytes + HMAC (32 bytes), so it is plain ASCII. Decrypt answers
+/// an empty string for a wrong key, damaged data or text that is not Base64.
 /// </summary>
 public static class Cipher
 {
@@ -46,20 +46,20 @@ public static class Cipher
         {
             data = Convert.FromBase64String(cipherText ?? string.Empty);
         }
-        catch (FormatException e)
+        catch (FormatException)
         {
-            throw new CryptographicException("Cipher text is not Base64.", e);
+            return string.Empty;
         }
         int cipherLength = data.Length - IvSize - MacSize;
         if (cipherLength <= 0 || cipherLength % 16 != 0)
         {
-            throw new CryptographicException("Cipher text has a wrong length.");
+            return string.Empty;
         }
 
         byte[] expectedMac = HMACSHA256.HashData(macKey, new ReadOnlySpan<byte>(data, 0, IvSize + cipherLength));
         if (!CryptographicOperations.FixedTimeEquals(expectedMac, new ReadOnlySpan<byte>(data, IvSize + cipherLength, MacSize)))
         {
-            throw new CryptographicException("Wrong key or damaged data.");
+            return string.Empty;
         }
 
         using (Aes aes = Aes.Create())

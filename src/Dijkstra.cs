@@ -14,11 +14,6 @@ public static class Dijkstra
             distance[i] = int.MaxValue;
         }
 
-        if (source < 0 || source >= verticesCount)
-        {
-            return distance;
-        }
-
         distance[source] = 0;
 
         for (int count = 0; count < verticesCount; count++)

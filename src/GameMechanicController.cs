@@ -63,7 +63,7 @@ public class GameMechanicController : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        if (Level.Instance.Mode == 3)
+        if (Level.Instance.Mode == 3 && !gamePaused)
         {
             DecreaseTime();
         }
@@ -736,11 +736,11 @@ public class GameMechanicController : MonoBehaviour
         {
             gameEnd = true;
             UpdateStarSlider();
-            if (!LevelDesignController.Instance.tutorial)
+            if (!LevelDesignController.Instance.tutorial && Level.Instance.Mode != 3)
             {
-                // Outside the tutorial the level is not failed straight away. An offer popup is
-                // shown instead. Moves are checked before hearts, so when both reach zero the
-                // moves offer wins.
+                // Outside the tutorial and the timed level the level is not failed straight away.
+                // An offer popup is shown instead. Moves are checked before hearts, so when both
+                // reach zero the moves offer wins.
                 if (Level.Instance.Moves == 0)
                 {
                     selectedBooster = GameOverReason.MOVE;
@@ -754,7 +754,8 @@ public class GameMechanicController : MonoBehaviour
             }
             else
             {
-                // In the tutorial there is no offer, and the level fails directly.
+                // In the tutorial and the timed level there is no offer, and the level fails directly.
+                progressLock.Add("GiveUpButton");
                 GameFailed();
             }
         }

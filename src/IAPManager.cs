@@ -76,7 +76,7 @@ public class IAPManager : MonoBehaviour, IStoreListener
         {
             MapUIManager.Instance.UpdateValues();
             MapUIManager.Instance.ShowPurchaseCompletedPopup();
-        } else if (SceneManager.GetActiveScene().name == "Level")
+        } else
         {
             UIController.Instance.ShowPurchaseCompletedPopup();
         }

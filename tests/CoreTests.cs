@@ -39,7 +39,7 @@ public class CoreTests
     public void FirstRunSavesDefaultsAndLaterRunsReadThemBack()
     {
         string prefs = TempPrefs();
-        new GameHost(prefs);
+        new GameHost(prefs).Run("wait 6");
         Assert.Equal("Main", Engine.ActiveSceneName);
         Assert.Equal(1, Game.Instance.Level);
         Assert.Equal(50, Game.Instance.Gold);
@@ -88,6 +88,10 @@ public class CoreTests
     {
         GameHost host = MapHost();
         Game.Instance.LastDailyCountdownLevelTime = DateTime.Now.AddDays(-2);
+        DataSaveManager.Instance.WriteLocal(WriteDataType.Gameplay);
+        host.Run("tap Level 5");
+        host.Run("call MapUIManager.HideStartLevelPopup");
+        Assert.True(Level.Instance.Moves > 0);
         string popup = host.Run("call MapUIManager.ShowCountdownLevelPopup") + host.Run("frames 5") + host.Run("show");
         Assert.Equal(3, Level.Instance.Mode);
         Assert.Equal(0, Level.Instance.Moves);
@@ -106,15 +110,57 @@ public class CoreTests
 
         host.Run("wait 91");
         Assert.True(GameMechanicController.Instance.gameEnd);
-        Assert.True(AnimationManager.Instance.IsVisible(UIController.Instance.offerPopup));
+        Assert.False(AnimationManager.Instance.IsVisible(UIController.Instance.offerPopup));
+        Assert.Contains("Label: Retry", host.Run("show"));
+        Assert.Equal(50, Game.Instance.Gold);
 
-        host.Run("scene Map");
+        host.Run("call ButtonEvents.ReLoadLevel");
+        host.Run("frames 1");
+        Assert.Equal("Map", Engine.ActiveSceneName);
         host.Run("call MapUIManager.ShowCountdownLevelPopup");
         Transform countdown = MapUIManager.Instance.countdownLevelPopup.transform;
         Assert.False(countdown.Find("StartGameButton").gameObject.activeSelf);
         Assert.StartsWith("23 : 5", countdown.Find("Countdown").GetChild(0).GetComponent<Text>().text);
         host.Run("call MapUIManager.StartCountdownLevel");
         Assert.Equal("Map", Engine.ActiveSceneName);
+
+        new GameHost(PlayerPrefs.FilePath);
+        Assert.InRange((DateTime.Now - Game.Instance.LastDailyCountdownLevelTime).TotalMinutes, 0, 1);
+    }
+
+    [Fact]
+    public void APausedTimedLevelKeepsItsTime()
+    {
+        GameHost host = MapHost();
+        Game.Instance.LastDailyCountdownLevelTime = DateTime.Now.AddDays(-2);
+        host.Run("call MapUIManager.ShowCountdownLevelPopup");
+        host.Run("call MapUIManager.StartCountdownLevel");
+        host.Run("frames 3");
+        host.Run("call ButtonEvents.Settings");
+        float time = Level.Instance.Time;
+        host.Run("wait 5");
+        Assert.Equal(time, Level.Instance.Time);
+
+        host.Run("call ButtonEvents.CloseSettings");
+        host.Run("wait 1");
+        Assert.True(Level.Instance.Time < time);
+    }
+
+    [Fact]
+    public void DamagedSavesStartOnTheDefaultsAndADamagedCloudSaveSaysDamagedData()
+    {
+        string prefs = TempPrefs();
+        File.WriteAllText(prefs, "{\"General\":\"damaged\"}");
+        GameHost host = new GameHost(prefs);
+        Game game = Game.Instance;
+        Assert.Equal(new[] { 1, 50, 7, 3, 3, 3, 3 }, new[] { game.Level, game.Gold, game.Heart, game.Booster1, game.Booster2, game.Booster3, game.Booster4 });
+
+        host.Run("scene Map");
+        PlayerPrefs.SetString("General", "damaged");
+        host.Run("call MapUIManager.SaveToCloud");
+        host.Run("call MapUIManager.LoadFromCloud");
+        Assert.Equal("Damaged data", MapTests.CloudInfo());
+        Assert.False(MapUIManager.Instance.cloudProcess);
     }
 
     [Fact]

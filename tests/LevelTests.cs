@@ -236,6 +236,17 @@ public class LevelTests
         Assert.Equal(100, Game.Instance.Gold);
     }
 
+    [Fact]
+    public void APaidPurchaseInATutorialLevelShowsTheCompletedPopup()
+    {
+        GameHost host = LevelHost(1);
+        host.Run("call UIController.ShowGoldShop");
+        UnityEngine.Purchasing.UnityPurchasing.PayNextPurchase();
+        host.Run("tap Option2Button");
+        Assert.Equal(100, Game.Instance.Gold);
+        Assert.True(AnimationManager.Instance.IsVisible(UIController.Instance.infoPopup));
+    }
+
     [Theory]
     [InlineData(1, "press;tile 4 3;tile 4 4;tile 4 5;tile 4 5", 5)]
     [InlineData(2, "tile 4 3;tile 4 4;tile 4 5;tile 4 6;press;press;tile 4 6;tile 3 6;tile 3 6", 7)]

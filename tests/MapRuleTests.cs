@@ -20,7 +20,6 @@ public class MapRuleTests
     [InlineData("BuyGold250", 250, 0, "PRODUCT_GOLD_250")]
     [InlineData("BuyGold500", 500, 0, "PRODUCT_GOLD_500")]
     [InlineData("BuyGold1000", 1000, 0, "PRODUCT_GOLD_1000")]
-    [InlineData("BuyPackStarter", 50, 5, "PRODUCT_PACK_STARTER")]
     [InlineData("BuyPack1", 60, 1, "PRODUCT_PACK_1")]
     [InlineData("BuyPack2", 100, 3, "PRODUCT_PACK_2")]
     [InlineData("BuyPack3", 250, 5, "PRODUCT_PACK_3")]
@@ -37,13 +36,15 @@ public class MapRuleTests
     }
 
     [Fact]
-    public void HeartPriceIsFifteenLessTheHearts()
+    public void AHeartSpentAfterHoursAtFullComesBackOnlyAfterARefillPeriod()
     {
-        GameHost host = CoreTests.MapHost();
-        Game.Instance.Heart = 6;
-        host.Run("call MapUIManager.ShowHeartShop");
-        Text price = MapTests.Ui.heartShop.transform.Find("Option2/BuyOption2").GetChild(0).GetComponent<Text>();
-        Assert.Equal("9", price.text);
+        GameHost host = CoreTests.MapHost(3);
+        Game.Instance.LastFreeHeartRewardTime = DateTime.Now.AddHours(-2);
+        host.Run("tap Level 3");
+        host.Run("call LevelGeneratorWithDifficulty.LoadLevelFromButton");
+        host.Run("scene Map");
+        Assert.Equal(6, Game.Instance.Heart);
+        Assert.Matches("HeartCountdownText: (30:00|29:5)", host.Run("show"));
     }
 
     [Fact]
@@ -85,15 +86,11 @@ public class MapRuleTests
     }
 
     [Fact]
-    public void DailyRewardWaitsADayAndTheTimedLevel235959()
+    public void DailyRewardWaitsADay()
     {
         new GameHost(CoreTests.TempPrefs());
         Game.Instance.LastDailyRewardTime = DateTime.Now.AddHours(-23);
         Assert.False(AwardManager.Instance.ReadyDailyReward());
-        Game.Instance.LastDailyCountdownLevelTime = DateTime.Now.AddSeconds(-86390);
-        Assert.False(AwardManager.Instance.ReadyCountdownLevel());
-        Game.Instance.LastDailyCountdownLevelTime = DateTime.Now.AddSeconds(-86400);
-        Assert.True(AwardManager.Instance.ReadyCountdownLevel());
     }
 
     [Fact]

@@ -57,7 +57,7 @@ namespace GooglePlayGames
 
         /// <summary>
         /// For tests: forgets the platform (sign-in, achievements, saved games), clears SignInFails
-        /// and DebugLogEnabled, and puts Social.Active back to the local platform.
+        /// and DebugLogEnabled, and clears Social.Active.
         /// </summary>
         public static void Reset()
         {
@@ -73,6 +73,9 @@ namespace GooglePlayGames
 
         public void ReportProgress(string achievementID, double progress, Action<bool> callback)
         {
+            Debug.Log(player.authenticated
+                ? "Play Games: achievement " + achievementID + " progress " + progress
+                : "Play Games: not signed in, achievement " + achievementID + " not reported");
             if (!player.authenticated)
             {
                 callback?.Invoke(false);

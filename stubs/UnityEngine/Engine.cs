@@ -260,8 +260,6 @@ namespace UnityEngine
                 switch (waitingOn)
                 {
                     case WaitForSeconds _: return Time.time >= resumeAt;
-                    case AsyncOperation operation: return operation.isDone;
-                    case Coroutine coroutine: return coroutine.done;
                     default: return FrameCount > yieldedFrame;
                 }
             }
@@ -288,7 +286,6 @@ namespace UnityEngine
                     }
                     return;
                 }
-                handle.done = true;
                 routines.Remove(this);
             }
         }
@@ -296,10 +293,7 @@ namespace UnityEngine
 
     public class YieldInstruction { }
 
-    public sealed class Coroutine : YieldInstruction
-    {
-        internal bool done;
-    }
+    public sealed class Coroutine : YieldInstruction { }
 
     public sealed class WaitForSeconds : YieldInstruction
     {

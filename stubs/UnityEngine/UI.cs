@@ -36,14 +36,12 @@ namespace UnityEngine.UI
     {
         private float current;
 
-        public float minValue { get; set; }
-
         public float maxValue { get; set; } = 1;
 
         public float value
         {
             get => current;
-            set => current = value < minValue ? minValue : value > maxValue ? maxValue : value;
+            set => current = value < 0 ? 0 : value > maxValue ? maxValue : value;
         }
     }
 

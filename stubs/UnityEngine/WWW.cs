@@ -14,11 +14,7 @@ namespace UnityEngine
 
         public override bool keepWaiting => !request.IsCompleted;
 
-        public bool isDone => request.IsCompleted;
-
         public string text => request.IsCompletedSuccessfully ? request.Result : "";
-
-        public string error => request.IsFaulted ? request.Exception.InnerException.Message : null;
 
         public void Dispose() { }
     }
