@@ -156,7 +156,6 @@ public class CoreTests
         Assert.Equal(new[] { 1, 50, 7, 3, 3, 3, 3 }, new[] { game.Level, game.Gold, game.Heart, game.Booster1, game.Booster2, game.Booster3, game.Booster4 });
 
         host.Run("scene Map");
-        PlayerPrefs.SetString("General", "damaged");
         host.Run("call MapUIManager.SaveToCloud");
         host.Run("call MapUIManager.LoadFromCloud");
         Assert.Equal("Damaged data", MapTests.CloudInfo());
