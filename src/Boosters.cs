@@ -310,6 +310,7 @@ public class Boosters : MonoBehaviour
             counters[3].SetActive(false);
             addButtons[3].SetActive(false);
         }
+        ChangeBoostersColor();
     }
 
     public void PlayBoosterAnimation()
@@ -583,8 +584,8 @@ public class Boosters : MonoBehaviour
 
     /// <summary>
     /// Greys out and hides the controls of boosters not yet reached. Booster N unlocks at level
-    /// 10*N+1, so at level 25 boosters 3 and 4 are greyed out. Run this after LoadBoostersAmount,
-    /// or that method would re-show the hidden controls.
+    /// 10*N+1, so at level 25 boosters 3 and 4 are greyed out. LoadBoostersAmount ends with this,
+    /// so a refresh of the counters does not re-show the hidden controls.
     /// </summary>
     public void ChangeBoostersColor()
     {

@@ -6,6 +6,7 @@ using GooglePlayGames;
 using GooglePlayGames.BasicApi;
 using GooglePlayGames.BasicApi.SavedGame;
 using System.Text;
+using System.Globalization;
 
 public class DataSaveManager : MonoBehaviour
 {
@@ -44,7 +45,7 @@ public class DataSaveManager : MonoBehaviour
         if (generalData != null && generalData.Length == 13)
         {
             firstPlayTime=DateTime.Parse(generalData[2]);
-            totalPlayTime= float.Parse(generalData[3]);
+            totalPlayTime= float.Parse(generalData[3], CultureInfo.InvariantCulture);
             level = int.Parse(generalData[4]);
             gold = int.Parse(generalData[5]);
             heart = int.Parse(generalData[6]);
@@ -197,13 +198,13 @@ public class DataSaveManager : MonoBehaviour
 
     private void WriteGeneral()
     {
-        string[] data = new string[] { "v1", DateTime.Now.ToString(), Game.Instance.FirstPlayTime.ToString(), Game.Instance.TotalPlayTime.ToString(), Game.Instance.Level.ToString(), Game.Instance.Gold.ToString(), Game.Instance.Heart.ToString(), Game.Instance.Star.ToString(), Game.Instance.Score.ToString(), Game.Instance.Booster1.ToString(), Game.Instance.Booster2.ToString(), Game.Instance.Booster3.ToString(), Game.Instance.Booster4.ToString() };
+        string[] data = new string[] { "v1", DateTime.Now.ToString(), Game.Instance.FirstPlayTime.ToString("o"), Game.Instance.TotalPlayTime.ToString(CultureInfo.InvariantCulture), Game.Instance.Level.ToString(), Game.Instance.Gold.ToString(), Game.Instance.Heart.ToString(), Game.Instance.Star.ToString(), Game.Instance.Score.ToString(), Game.Instance.Booster1.ToString(), Game.Instance.Booster2.ToString(), Game.Instance.Booster3.ToString(), Game.Instance.Booster4.ToString() };
         PlayerPrefs.SetString("General", EncryptData(data, "GENERAL_DATA_KEY"));
     }
 
     private void WriteGameplay()
     {
-        string[] data = new string[] { "v1", DateTime.Now.ToString(), Game.Instance.LastPlayTime.ToString(), Game.Instance.LastFreeHeartRewardTime.ToString(), Game.Instance.LastRewardVideoTime.ToString(), Game.Instance.LastDailyRewardTime.ToString(), Game.Instance.DailyRewardDay.ToString(), Game.Instance.LastDailyCountdownLevelTime.ToString() };
+        string[] data = new string[] { "v1", DateTime.Now.ToString(), Game.Instance.LastPlayTime.ToString("o"), Game.Instance.LastFreeHeartRewardTime.ToString("o"), Game.Instance.LastRewardVideoTime.ToString("o"), Game.Instance.LastDailyRewardTime.ToString("o"), Game.Instance.DailyRewardDay.ToString(), Game.Instance.LastDailyCountdownLevelTime.ToString("o") };
         PlayerPrefs.SetString("Gameplay", EncryptData(data, "GAMEPLAY_DATA_KEY"));
     }
 
@@ -267,7 +268,7 @@ public class DataSaveManager : MonoBehaviour
         if (generalData != null && generalData.Length == 13)
         {
             firstPlayTime = DateTime.Parse(generalData[2]);
-            totalPlayTime = float.Parse(generalData[3]);
+            totalPlayTime = float.Parse(generalData[3], CultureInfo.InvariantCulture);
             level = int.Parse(generalData[4]);
             gold = int.Parse(generalData[5]);
             heart = int.Parse(generalData[6]);
@@ -346,6 +347,11 @@ public class DataSaveManager : MonoBehaviour
                 ((PlayGamesPlatform)Social.Active).SavedGame.ReadBinaryData(meta, SaveRead);
             }
         }
+        else
+        {
+            MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = "Transfer failed";
+            MapUIManager.Instance.cloudProcess = false;
+        }
     }
 
     private void SaveRead(SavedGameRequestStatus status, byte[] data)
@@ -365,7 +371,7 @@ public class DataSaveManager : MonoBehaviour
 
     private void SaveUpdate(SavedGameRequestStatus status, ISavedGameMetadata meta)
     {
-        MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = "Saved";
+        MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = status == SavedGameRequestStatus.Success ? "Saved" : "Transfer failed";
         MapUIManager.Instance.cloudProcess = false;
     }
     #endregion

@@ -25,7 +25,7 @@ public class GPSManager : MonoBehaviour
 
     public void ConnectOnly()
     {
-        Social.localUser.Authenticate((bool success) => {});
+        Social.localUser.Authenticate((bool success) => { GPSauthenticated = success; });
     }
 
     public void OnConnectClick()
@@ -58,7 +58,7 @@ public class GPSManager : MonoBehaviour
         Social.ReportProgress(achievementID, 100.0, (bool success) => { });
     }
 
-    public bool AchievementState(string achievementID)
+    public void AchievementState(string achievementID, System.Action<bool> onState)
     {
         bool state = false;
         if (GPSauthenticated)
@@ -79,6 +79,7 @@ public class GPSManager : MonoBehaviour
                 {
                     state = true;
                 }
+                onState(state);
             });
             
 
@@ -86,8 +87,8 @@ public class GPSManager : MonoBehaviour
         else
         {
             state = true;
+            onState(state);
         }
-        return state;
     }
 
     public void OnLeaderboardClick()

@@ -38,7 +38,7 @@ public class GameInitiator : MonoBehaviour
     private void OnApplicationQuit()
     {
         TimeSpan time = TimeSpan.FromSeconds(Time.time);
-        Game.Instance.TotalPlayTime += time.Hours;
+        Game.Instance.TotalPlayTime += (float)time.TotalHours;
         Game.Instance.LastPlayTime = DateTime.Now;
         DataSaveManager.Instance.WriteLocal(WriteDataType.All);
     }

@@ -244,7 +244,7 @@ public class GameMechanicController : MonoBehaviour
             {
                 if(Game.Instance.Level == 1)
                 {
-                    if(TutorialController.Instance.step >= 1 || TutorialController.Instance.step <= 4)
+                    if(TutorialController.Instance.step >= 1 && TutorialController.Instance.step <= 4)
                     {
                         TutorialController.Instance.MoveToAnotherStep();
                     }
@@ -668,10 +668,10 @@ public class GameMechanicController : MonoBehaviour
 
         foreach (CollectableItem coll in Level.Instance.RequiredItems)
         {
-            // Only a required entry that has not been picked yet (pickedAmount 0) matches a
-            // sprite. This means each entry counts at most one pick, and several entries with the
-            // same image stand for several copies.
-            if (image.sprite.name.Equals(coll.imageName) && coll.pickedAmount == 0)
+            // Only a required entry that still has copies to pick matches a sprite, so an entry
+            // counts up to its totalAmount picks, and several entries with the same image fill in
+            // turn.
+            if (image.sprite.name.Equals(coll.imageName) && coll.pickedAmount < coll.totalAmount)
             {
                 coll.pickedAmount++;
                 pickedItem++;

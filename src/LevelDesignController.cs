@@ -950,7 +950,7 @@ public class LevelDesignController : MonoBehaviour
             {
                 begin = i;
             }
-            else if (row == destinationRow && column == destinationColumn)
+            if (row == destinationRow && column == destinationColumn)
             {
                 last = i;
             }

@@ -685,9 +685,9 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
         		{
         			if (_object[j] != "Enemy")
 					{
-						// With a fruit count of 1 or 2 and gap 2 this range can reach zero or
-						// below.
-						object_number[i] = Random.Range(object_number[j] - enemyGap, object_number[j]);
+						// The range starts at 1 at least, so an enemy never lands on the start
+						// tile (distance 0) even with a fruit at 2 and gap 2.
+						object_number[i] = Random.Range(System.Math.Max(1, object_number[j] - enemyGap), object_number[j]);
 					}
         		}
         	}

@@ -83,7 +83,7 @@ public class Localization : MonoBehaviour
                 string[] keyValue = lines[i].Split(new char[] { '\t', '=' }, 2);
                 if (keyValue.Length == 2)
                 {
-                    languageStrings.Add(keyValue[0].Trim(), keyValue[1].Trim());
+                    languageStrings[keyValue[0].Trim()] = keyValue[1].Trim();
                 }
             }
         }

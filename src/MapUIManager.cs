@@ -177,7 +177,7 @@ public class MapUIManager : MonoBehaviour
             heartCountdownText.SetActive(false);
 
             heartText.GetComponent<Text>().text = "" + Game.Instance.Heart;
-            heartCountdownText.GetComponent<Text>().text = ""
+            heartFullText.GetComponent<Text>().text = ""
                 + Localization.Instance.languageStrings["HEART_BAR_FULL"].Replace(@"\n", "\n");
         }
         else if (Game.Instance.Heart < 7)
@@ -594,8 +594,11 @@ public class MapUIManager : MonoBehaviour
                     }
                 }
 
-                // There are three slots. Unused slots are deactivated from the last one backwards.
-                // A count above three matches no case and leaves the slots unchanged.
+                // There are three slots. All are shown again, then unused slots are deactivated
+                // from the last one backwards. A count above three leaves all three shown.
+                requiredImage1.SetActive(true);
+                requiredImage2.SetActive(true);
+                requiredImage3.SetActive(true);
                 switch (requiredItems.Count)
                 {
                     case 3:
@@ -1035,6 +1038,9 @@ public class MapUIManager : MonoBehaviour
                 }
             }
 
+            requiredImage1.SetActive(true);
+            requiredImage2.SetActive(true);
+            requiredImage3.SetActive(true);
             switch (requiredItems.Count)
             {
                 case 3:
@@ -1085,15 +1091,17 @@ public class MapUIManager : MonoBehaviour
                     break;
             }
 
-            // When the timed level is ready, the countdown is hidden. Otherwise the start button
-            // is hidden and the remaining time is shown.
+            // When the timed level is ready, the countdown is hidden and the start button shown.
+            // Otherwise the start button is hidden and the remaining time is shown.
             if (AwardManager.Instance.ReadyCountdownLevel())
             {
                 countdownLevelPopup.transform.Find("Countdown").gameObject.SetActive(false);
+                countdownLevelPopup.transform.Find("StartGameButton").gameObject.SetActive(true);
             }
             else
             {
                 countdownLevelPopup.transform.Find("StartGameButton").gameObject.SetActive(false);
+                countdownLevelPopup.transform.Find("Countdown").gameObject.SetActive(true);
                 countdownLevelPopup.transform.Find("Countdown").gameObject.transform.GetChild(0).GetComponent<Text>().text = GetCountdownLevelTime();
             }
 

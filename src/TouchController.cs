@@ -28,7 +28,8 @@ public class TouchController : MonoBehaviour {
 
     /// <summary>
     /// Reads one tap and resolves the object under it. It first lets the tap advance the tutorial,
-    /// then routes it to a path action. Both stages read the same hittedObject.
+    /// then routes it to a path action. Both stages read the same hittedObject, unless the level 21
+    /// tutorial opened it already, which clears it so the tap is not routed twice.
     /// </summary>
     void TouchManager(string touchType)
     {
@@ -72,6 +73,7 @@ public class TouchController : MonoBehaviour {
                               hittedObject != null && 
                               !GameMechanicController.Instance.LockedPathArrayContains(hittedObject)) {
                         GameMechanicController.Instance.OpenThePath(hittedObject);
+                        hittedObject = null;
                     }
                 } else if (Game.Instance.Level == 31) {
                     if (TutorialController.Instance.step == 0 ||

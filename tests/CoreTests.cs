@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -57,19 +58,33 @@ public class CoreTests
     }
 
     [Fact]
-    public void QuitSavesEverythingForTheNextRun()
+    public void QuitSavesEverythingForTheNextRunEvenInAnotherCulture()
     {
         string prefs = TempPrefs();
-        GameHost host = new GameHost(prefs);
-        Game.Instance.Sound = false;
-        Game.Instance.IAPLog = "||log";
-        Game.Instance.DailyRewardDay = 3;
-        host.Run("quit");
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            GameHost host = new GameHost(prefs);
+            Game.Instance.Sound = false;
+            Game.Instance.IAPLog = "||log";
+            Game.Instance.DailyRewardDay = 3;
+            DateTime claimed = Game.Instance.LastDailyRewardTime = new DateTime(2026, 12, 13, 20, 15, 0);
+            host.Run("wait 90");
+            host.Run("quit");
 
-        new GameHost(prefs);
-        Assert.False(Game.Instance.Sound);
-        Assert.Equal("||log", Game.Instance.IAPLog);
-        Assert.Equal(3, Game.Instance.DailyRewardDay);
+            CultureInfo.CurrentCulture = new CultureInfo("en-US");
+            new GameHost(prefs);
+            Assert.False(Game.Instance.Sound);
+            Assert.Equal("||log", Game.Instance.IAPLog);
+            Assert.Equal(3, Game.Instance.DailyRewardDay);
+            Assert.Equal(claimed, Game.Instance.LastDailyRewardTime);
+            Assert.InRange(Game.Instance.TotalPlayTime, 0.024f, 0.026f);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
@@ -174,30 +189,62 @@ public class CoreTests
     }
 
     [Fact]
-    public void CountdownPopupMergesGoalsWithoutChangingTheLevelsItems()
+    public void CountdownAndStartPopupsMergeGoalsWithoutChangingTheLevelsItemsAndReopenWithTheirSlots()
     {
-        GameHost host = MapHost();
-        int seed = 0;
-        do
+        // Level 14 draws two fruits, of one kind or two.
+        GameHost host = MapHost(14);
+        int Kinds() => Level.Instance.RequiredItems.Where(i => i.tagName == "CollectableItem").Select(i => i.itemName).Distinct().Count();
+        int Seed(System.Action generate, int kinds)
         {
-            UnityEngine.Random.InitState(++seed);
-            CountdownLevelGenerator.Instance.LoadLevel(LoadLevelType.CREATE);
+            int seed = 0;
+            do
+            {
+                UnityEngine.Random.InitState(++seed);
+                generate();
+            }
+            while (Kinds() != kinds);
+            return seed;
         }
-        while (Level.Instance.RequiredItems.Take(3).Select(i => i.itemName).Distinct().Count() != 2);
+        void Timed() => CountdownLevelGenerator.Instance.LoadLevel(LoadLevelType.CREATE);
+        void Numbered()
+        {
+            Level.Instance.Mode = 3;
+            LevelGeneratorWithDifficulty.Instance.LoadLevel(LoadLevelType.CREATE);
+        }
 
-        UnityEngine.Random.InitState(seed);
+        UnityEngine.Random.InitState(Seed(Timed, 2));
         host.Run("call MapUIManager.ShowCountdownLevelPopup");
         Assert.All(Level.Instance.RequiredItems, item => Assert.Equal(1, item.totalAmount));
         Transform popup = MapUIManager.Instance.countdownLevelPopup.transform;
         Assert.False(popup.Find("RequiredImage3").gameObject.activeSelf);
+        Assert.False(popup.Find("StartGameButton").gameObject.activeSelf);
         string[] amounts = new[] { "RequiredImage1", "RequiredImage2" }
             .Select(n => popup.Find(n + "/AmountBackgroundImage").GetChild(0).GetComponent<Text>().text).ToArray();
         Assert.Contains("2", amounts);
 
+        // Reopened with three kinds once the timed level is ready.
+        host.Run("call MapUIManager.HideCountdownLevelPopup");
+        Game.Instance.LastDailyCountdownLevelTime = DateTime.Now.AddDays(-2);
+        UnityEngine.Random.InitState(Seed(Timed, 3));
+        host.Run("call MapUIManager.ShowCountdownLevelPopup");
+        Assert.True(popup.Find("RequiredImage3").gameObject.activeSelf);
+        Assert.True(popup.Find("StartGameButton").gameObject.activeSelf);
+        Assert.False(popup.Find("Countdown").gameObject.activeSelf);
+
         // Opening the start popup over the timed level builds the numbered level again.
+        int twoKinds = Seed(Numbered, 2);
+        UnityEngine.Random.InitState(Seed(Numbered, 1));
+        Numbered();
         host.Run("call MapUIManager.HideCountdownLevelPopup");
         host.Run("call MapUIManager.ShowStartLevelPopup");
+        Assert.False(MapUIManager.Instance.levelPopup.transform.Find("RequiredImage2").gameObject.activeSelf);
+        host.Run("call MapUIManager.HideStartLevelPopup");
+        host.Run("call MapUIManager.ShowCountdownLevelPopup");
+        host.Run("call MapUIManager.HideCountdownLevelPopup");
+        UnityEngine.Random.InitState(twoKinds);
+        host.Run("call MapUIManager.ShowStartLevelPopup");
         Assert.Equal(1, Level.Instance.Mode);
+        Assert.True(MapUIManager.Instance.levelPopup.transform.Find("RequiredImage2").gameObject.activeSelf);
     }
 
     [Fact]

@@ -34,6 +34,15 @@ public class LevelRuleTests
     }
 
     [Fact]
+    public void NoEnemyIsHiddenUnderTheStartTile()
+    {
+        // Seed 25 rolls level 5's fruit at distance 2, so its enemy could roll distance 0.
+        LevelTests.LevelHost(5, 25);
+        GameObject start = LevelTests.Tile(global::Level.Instance.GetStartingPointValue(MatrixProperty.Row), global::Level.Instance.GetStartingPointValue(MatrixProperty.Column));
+        Assert.NotEqual("Enemy", start.transform.GetChild(3).tag);
+    }
+
+    [Fact]
     public void TheMissionMergesItemsByNameAndIgnoresEnemies()
     {
         GameHost host = LevelTests.LevelHost(1);

@@ -251,7 +251,7 @@ public class LevelTests
     [InlineData(1, "press;tile 4 3;tile 4 4;tile 4 5;tile 4 5", 5)]
     [InlineData(2, "tile 4 3;tile 4 4;tile 4 5;tile 4 6;press;press;tile 4 6;tile 3 6;tile 3 6", 7)]
     [InlineData(11, "press;press;press;tile 4 3;tile 4 4;tile 4 5;tile 4 6;tile 3 6;call Boosters.SetBooster1;tile 3 6;tile 3 7;tile 3 7;tile 5 6;tile 5 7;tile 5 7", 6)]
-    [InlineData(21, "press;tile 2 3;tile 2 4;tile 2 5;press;call Boosters.SetBooster2;tile 3 6", 4)]
+    [InlineData(21, "press;tile 2 3;tile 2 4;tile 2 5;press;call Boosters.SetBooster2;tile 3 6;tile 3 6", 4)]
     [InlineData(31, "press;press;call Boosters.SetBooster3;tile 3 3;tile 3 2;tile 3 5;tile 3 6;tile 4 6;tile 4 6;tile 2 6;tile 2 6", 4)]
     [InlineData(41, "press;tile 3 3;tile 3 4;tile 4 4;call Boosters.SetBooster4;tile 4 4;tile 4 4;tile 3 5;tile 3 6;tile 3 6", 4)]
     public void TutorialLevelsPlayThroughTheirStepsToAWin(int level, string taps, int lastStep)
@@ -259,7 +259,14 @@ public class LevelTests
         GameHost host = LevelHost(level);
         Assert.Equal("Level" + level, Engine.ActiveSceneName);
         Assert.True(TutorialController.Instance.mascot.activeSelf);
-        string output = string.Concat(taps.Split(';').Select(host.Run));
+        // No tap is handled twice: each costs one move at most.
+        string output = string.Concat(taps.Split(';').Select(tap =>
+        {
+            int moves = global::Level.Instance.Moves;
+            string said = host.Run(tap);
+            Assert.InRange(moves - global::Level.Instance.Moves, 0, 1);
+            return said;
+        }));
         Assert.DoesNotContain("script error", output);
         Assert.Equal(lastStep, TutorialController.Instance.step);
         Assert.Equal(level + 1, Game.Instance.Level);

@@ -112,12 +112,9 @@ public class MapRuleTests
     }
 
     [Theory]
-    [InlineData(9, null)]
-    [InlineData(10, "<achievement-id-ten>")]
-    [InlineData(250, "<achievement-id-above-average>")]
-    [InlineData(499, "<achievement-id-challenge-master>")]
-    [InlineData(500, "<achievement-id-complete-the-game>")]
-    public void MapStartUnlocksTheHighestMilestoneReached(int level, string id)
+    [InlineData(9, 0)]
+    [InlineData(500, 10)]
+    public void MapStartUnlocksEveryMilestoneReached(int level, int count)
     {
         new GameHost(CoreTests.TempPrefs());
         Game.Instance.Level = level;
@@ -125,7 +122,7 @@ public class MapRuleTests
         Engine.Frame();
         IAchievement[] unlocked = null;
         Social.LoadAchievements(list => unlocked = list);
-        Assert.Equal(id == null ? new string[0] : new[] { id }, unlocked.Select(a => a.id));
+        Assert.Equal(count, unlocked.Count(a => a.completed));
     }
 
     [Theory]

@@ -217,7 +217,12 @@ public class MapTests
         GameHost host = CoreTests.MapHost(45);
         IAchievement[] unlocked = null;
         Social.LoadAchievements(list => unlocked = list);
-        Assert.Equal("<achievement-id-fourthy>", Assert.Single(unlocked.Where(a => a.completed)).id);
+        Assert.Equal(new[] { "<achievement-id-fourthy>", "<achievement-id-thirty>", "<achievement-id-twenty>", "<achievement-id-ten>" },
+            unlocked.Where(a => a.completed).Select(a => a.id));
+        bool? fourthy = null, beginner = null;
+        GPSManager.Instance.AchievementState("<achievement-id-fourthy>", state => fourthy = state);
+        GPSManager.Instance.AchievementState("<achievement-id-beginner>", state => beginner = state);
+        Assert.Equal((true, false), (fourthy, beginner));
 
         TextWriter console = Console.Out;
         StringWriter log = new StringWriter();
