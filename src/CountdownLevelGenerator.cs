@@ -40,7 +40,6 @@ public class CountdownLevelGenerator : MonoBehaviour
     public string[] SelectObjects(int itemNumber, int enemyNumber)
     {
         // Length is itemNumber + enemyNumber, so 3 + 2 gives 5 entries, all null.
-        string[] spawners = new string[itemNumber + enemyNumber];
-        return spawners;
+        return new string[itemNumber + enemyNumber];
     }
 }

@@ -38,14 +38,14 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 		List<CollectableItem> items = new List<CollectableItem>();
 
 		// These defaults survive only when no branch below overrides them; every level number
-		// reaches one branch, so colNum and rowNum are the only values always kept.
+		// reaches one branch, so rowCount and columnCount are the only values always kept.
 		Difficulty enumDifficulty = Difficulty.I;
-		int colNum = 9;
-		int rowNum = 7;
-		int moves = 1;
+		int rowCount = 9;
+		int columnCount = 7;
+		int pathNumber = 1;
 		int hearts = 1;
 		int mode = 1;
-		int requiredScore = 1;
+		int moveNumber = 1;
 		string[] _object = new string[]{"Apple"};
 		int[] object_number = new int[]{2};
 		bool createDifficult = false;
@@ -64,81 +64,63 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 
         	if (Game.Instance.Level == 1)
         	{
-        		moves = 4;
-				requiredScore = 10;
+        		pathNumber = 4;
+				moveNumber = 10;
 				mode = 2;
 				hearts = 2;
 
-				string[] _objectL1 = new string[]{"Apple"};
-				int[] object_numberL1 = new int[]{4};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Apple"};
+				object_number = new int[]{4};
         	}
         	else if (Game.Instance.Level == 2)
 			{
-				moves = 7;
-				requiredScore = 10;
+				pathNumber = 7;
+				moveNumber = 10;
 				mode = 2;
 				hearts = 2;
 
-				string[] _objectL1 = new string[]{"Carrot", "Enemy"};
-				int[] object_numberL1 = new int[]{4, 5};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Carrot", "Enemy"};
+				object_number = new int[]{4, 5};
 			}
 			else if (Game.Instance.Level == 11)
 			{
-				moves = 9;
-				requiredScore = 12;
+				pathNumber = 9;
+				moveNumber = 12;
 				mode = 2;
 				hearts = 2;
 
-				string[] _objectL1 = new string[]{"Apple","Apple","Enemy"};
-				int[] object_numberL1 = new int[]{2,2,2};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Apple","Apple","Enemy"};
+				object_number = new int[]{2,2,2};
 			}
 			else if (Game.Instance.Level == 21)
 			{
-				moves = 10;
-				requiredScore = 12;
+				pathNumber = 10;
+				moveNumber = 12;
 				mode = 2;
 				hearts = 1;
 
-				string[] _objectL1 = new string[]{"Corn", "Enemy", "Enemy"};
-				int[] object_numberL1 = new int[]{2,2,2};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Corn", "Enemy", "Enemy"};
+				object_number = new int[]{2,2,2};
 			}
 			else if (Game.Instance.Level == 31)
 			{
-				moves = 17;
-				requiredScore = 21;
+				pathNumber = 17;
+				moveNumber = 21;
 				mode = 2;
 				hearts = 1;
 
-				string[] _objectL1 = new string[]{"Tomato", "Blueberry", "Apple"};
-				int[] object_numberL1 = new int[]{2,2,2};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Tomato", "Blueberry", "Apple"};
+				object_number = new int[]{2,2,2};
 			}
 			else if (Game.Instance.Level == 41)
 			{
-				moves = 15;
-				requiredScore = 18;
+				pathNumber = 15;
+				moveNumber = 18;
 				mode = 2;
 				hearts = 2;
 
-				string[] _objectL1 = new string[]{"Wheat", "Wheat", "Enemy"};
-				int[] object_numberL1 = new int[]{2,2,2};
-
-				_object = _objectL1;
-				object_number = object_numberL1;
+				_object = new string[]{"Wheat", "Wheat", "Enemy"};
+				object_number = new int[]{2,2,2};
 			}
 			else if (Game.Instance.Level >= 3 && Game.Instance.Level <= 10)
 			{
@@ -343,9 +325,7 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 				// This overwrites the Level chosen just above; the component added in the Map
 				// scene stays on the GameObject unused here.
 				newLevel = CreateLevelWithDifficulty(enumDifficulty);
-				// Passes the generated path count where the fixed branch passes requiredScore, so
-				// Create's second argument means different things on the two paths.
-				Level.Instance.Create(newLevel.Paths, newLevel.Moves, newLevel.Hearts, newLevel.Mode, colNum, rowNum, newLevel.RequiredItems);
+				Level.Instance.Create(newLevel.Paths, newLevel.Moves, newLevel.Hearts, newLevel.Mode, rowCount, columnCount, newLevel.RequiredItems);
 			}
 			else
 			{
@@ -353,7 +333,7 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 				{
 					items.Add(new CollectableItem(_object[i], GetImageNameOfTheObject(_object[i]), GetTagNameOfTheObject(_object[i]), 1, object_number[i]));
 				}
-				Level.Instance.Create(moves, requiredScore, hearts, mode, colNum, rowNum, items);
+				Level.Instance.Create(pathNumber, moveNumber, hearts, mode, rowCount, columnCount, items);
 			}
 
         	if ((Game.Instance.Heart > 0) && (type == LoadLevelType.RELOAD) && (Level.Instance.Mode == 1))
@@ -534,15 +514,15 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 	public Level CreateLevelWithDifficulty(Difficulty difficulty)
 	{
 		List<CollectableItem> items = new List<CollectableItem>();
-		int colNum = 9;
-		int rowNum = 7;
+		int rowCount = 9;
+		int columnCount = 7;
 
 		int pathNumber = 1;
 		int moveNumber = 1;
-		int requiredScore = 1;
+		int itemNumber = 1;
 		int hearts = 1;
 		int mode = 1;
-		int mode_1_item_enemy_score = 1;
+		int enemyNumber = 1;
 		string[] _object = new string[]{"Apple"};
 		int[] object_number = new int[]{2};
 
@@ -553,10 +533,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			// Upper bound is the rolled path count, exclusive, so moves are always fewer than
 			// paths, e.g. 17 paths gives 12 to 16 moves.
 			moveNumber = Random.Range(12, pathNumber);
-			requiredScore = 1;
-			mode_1_item_enemy_score = 1;
-			hearts = mode_1_item_enemy_score + 1;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			itemNumber = 1;
+			enemyNumber = 1;
+			hearts = enemyNumber + 1;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 2, 6, 2);
 		}
 		else if (difficulty == Difficulty.II)
@@ -564,10 +544,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			mode = 1;
 			pathNumber = Random.Range(24, 31);
 			moveNumber = Random.Range(22, 25);
-			requiredScore = 2;
-			mode_1_item_enemy_score = 3;
+			itemNumber = 2;
+			enemyNumber = 3;
 			hearts = 3;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 3, 7, 2);
 		}
 		else if (difficulty == Difficulty.III)
@@ -576,10 +556,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			pathNumber = Random.Range(32, 43);
 			moveNumber = Random.Range(31, 34);
 			// Gives 3 or 4 goal items, so enemies are 5 or 6 and hearts 4 or 5.
-			requiredScore = (Random.Range(3, 5));
-			mode_1_item_enemy_score = requiredScore + 2;
-			hearts = mode_1_item_enemy_score - 1;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+			itemNumber = Random.Range(3, 5);
+			enemyNumber = itemNumber + 2;
+			hearts = enemyNumber - 1;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 3, 8, 2);
 		}
 		else if (difficulty == Difficulty.IV)
@@ -587,11 +567,11 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			mode = 1;
 			pathNumber = Random.Range(45, 51);
 			moveNumber = Random.Range(37, 39);
- 			requiredScore = (Random.Range(5, 7));
-			// This range has a single value, so enemies are always requiredScore + 2.
-			mode_1_item_enemy_score = Random.Range(requiredScore + 2, requiredScore + 3);
-			hearts = mode_1_item_enemy_score - 2;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+ 			itemNumber = Random.Range(5, 7);
+			// This range has a single value, so enemies are always itemNumber + 2.
+			enemyNumber = Random.Range(itemNumber + 2, itemNumber + 3);
+			hearts = enemyNumber - 2;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 4, 11, 3);
 		}
 		else if (difficulty == Difficulty.V)
@@ -599,10 +579,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			mode = 1;
 			pathNumber = Random.Range(45, 51);
 			moveNumber = Random.Range(37, 39);
- 			requiredScore = (Random.Range(5, 7));
-			mode_1_item_enemy_score = Random.Range(requiredScore + 3, requiredScore + 4);
-			hearts = mode_1_item_enemy_score - 3;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+ 			itemNumber = Random.Range(5, 7);
+			enemyNumber = Random.Range(itemNumber + 3, itemNumber + 4);
+			hearts = enemyNumber - 3;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 4, 11, 2);
 		}
 		else if (difficulty == Difficulty.VI)
@@ -611,10 +591,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			pathNumber = Random.Range(55, 63);
 			moveNumber = Random.Range(44, 49);
  			// Always 7; with the single-value range below that means 10 enemies and 6 hearts.
- 			requiredScore = (Random.Range(7, 8));
-			mode_1_item_enemy_score = Random.Range(requiredScore + 3, requiredScore + 4);
-			hearts = mode_1_item_enemy_score - 4;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+ 			itemNumber = Random.Range(7, 8);
+			enemyNumber = Random.Range(itemNumber + 3, itemNumber + 4);
+			hearts = enemyNumber - 4;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 5, 11, 2);
 		}
 		else if (difficulty == Difficulty.BoosterA)
@@ -622,11 +602,11 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			mode = 1;
 			pathNumber = Random.Range(40, 46);
 			moveNumber = Random.Range(38, 41);
- 			requiredScore = (Random.Range(5, 7));
-			// Hearts reduce to requiredScore, 5 or 6, while enemies are 14 or 15.
-			mode_1_item_enemy_score = requiredScore + 9;
-			hearts = mode_1_item_enemy_score - 9;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+ 			itemNumber = Random.Range(5, 7);
+			// Hearts reduce to itemNumber, 5 or 6, while enemies are 14 or 15.
+			enemyNumber = itemNumber + 9;
+			hearts = enemyNumber - 9;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 4, 11, 4);
 		}
 		else if (difficulty == Difficulty.BoosterB)
@@ -634,10 +614,10 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			mode = 1;
 			pathNumber = Random.Range(45, 51);
 			moveNumber = Random.Range(32, 36);
- 			requiredScore = (Random.Range(5, 7));
-			mode_1_item_enemy_score = Random.Range(requiredScore + 2, requiredScore + 3);
-			hearts = mode_1_item_enemy_score - 2;
-			_object = SelectObjects(requiredScore, mode_1_item_enemy_score);
+ 			itemNumber = Random.Range(5, 7);
+			enemyNumber = Random.Range(itemNumber + 2, itemNumber + 3);
+			hearts = enemyNumber - 2;
+			_object = SelectObjects(itemNumber, enemyNumber);
 			object_number = CreateObjectNumbers(_object, 4, 11, 3);
 		}
 
@@ -658,7 +638,7 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 			newLevel = new Level();
 		}
 
-		newLevel.Create(pathNumber, moveNumber, hearts, mode, colNum, rowNum, items);
+		newLevel.Create(pathNumber, moveNumber, hearts, mode, rowCount, columnCount, items);
 		return newLevel;
 	}
 
