@@ -149,8 +149,8 @@ public class GameMechanicController : MonoBehaviour
         {
             // Path keys are two characters, row digit then column digit. For example, row 3 and
             // column 4 give "34", so character 0 is the row and character 1 is the column.
-            int movableListRow = System.Convert.ToInt32((string)movablePathArray[i].ToString().Substring(0, 1));
-            int movableListColumn = System.Convert.ToInt32((string)movablePathArray[i].ToString().Substring(1, 1));
+            int movableListRow = System.Convert.ToInt32(movablePathArray[i].ToString().Substring(0, 1));
+            int movableListColumn = System.Convert.ToInt32(movablePathArray[i].ToString().Substring(1, 1));
             if (movableListRow == row && movableListColumn == column)
                 return true;
         }
@@ -356,43 +356,43 @@ public class GameMechanicController : MonoBehaviour
         int column = System.Convert.ToInt32(touchedGameObject.name.Substring(touchedGameObject.name.Length - 1, 1));
         int row = System.Convert.ToInt32(touchedGameObject.transform.parent.name.Substring(touchedGameObject.transform.parent.name.Length - 1, 1));
         //Columns that is available when object is clicked
-        GameObject lowerRow = LevelDesignController.Instance.GetGameObjectToColumn((row + 1), column);
-        GameObject upperRow = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
-        GameObject rightRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
-        GameObject leftRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
+        GameObject lowerTile = LevelDesignController.Instance.GetGameObjectToColumn((row + 1), column);
+        GameObject upperTile = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
+        GameObject rightTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
+        GameObject leftTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
         
         if (LevelDesignController.Instance.pathArray.Contains((row + 1).ToString() + column.ToString()))
         {
             // A neighbour is locked if it is still covered, or if it is revealed and not itself an
             // enemy. Revealed enemies are never locked by other enemies.
-            if ((lowerRow.transform.GetChild(2).gameObject.activeSelf && !lowerRow.transform.GetChild(3).gameObject.activeSelf) || (!lowerRow.transform.GetChild(2).gameObject.activeSelf && lowerRow.transform.GetChild(3).gameObject.activeSelf && !lowerRow.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
+            if ((lowerTile.transform.GetChild(2).gameObject.activeSelf && !lowerTile.transform.GetChild(3).gameObject.activeSelf) || (!lowerTile.transform.GetChild(2).gameObject.activeSelf && lowerTile.transform.GetChild(3).gameObject.activeSelf && !lowerTile.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
             {
                 lockedPathArray.Add((row + 1).ToString() + column.ToString());
-                LevelDesignController.Instance.SetColorOfColumnChilds(lowerRow, 155, 155, 155, 255); 
+                LevelDesignController.Instance.SetColorOfColumnChilds(lowerTile, 155, 155, 155, 255); 
             } 
         }
         if (LevelDesignController.Instance.pathArray.Contains((row - 1).ToString() + column.ToString()))
         {
-            if ((upperRow.transform.GetChild(2).gameObject.activeSelf && !upperRow.transform.GetChild(3).gameObject.activeSelf) || (!upperRow.transform.GetChild(2).gameObject.activeSelf && upperRow.transform.GetChild(3).gameObject.activeSelf && !upperRow.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
+            if ((upperTile.transform.GetChild(2).gameObject.activeSelf && !upperTile.transform.GetChild(3).gameObject.activeSelf) || (!upperTile.transform.GetChild(2).gameObject.activeSelf && upperTile.transform.GetChild(3).gameObject.activeSelf && !upperTile.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
             {
                 lockedPathArray.Add((row - 1).ToString() + column.ToString());
-                LevelDesignController.Instance.SetColorOfColumnChilds(upperRow, 155, 155, 155, 255);
+                LevelDesignController.Instance.SetColorOfColumnChilds(upperTile, 155, 155, 155, 255);
             }
         }
         if (LevelDesignController.Instance.pathArray.Contains(row.ToString() + (column + 1).ToString()))
         {
-            if ((rightRow.transform.GetChild(2).gameObject.activeSelf && !rightRow.transform.GetChild(3).gameObject.activeSelf) || (!rightRow.transform.GetChild(2).gameObject.activeSelf && rightRow.transform.GetChild(3).gameObject.activeSelf && !rightRow.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
+            if ((rightTile.transform.GetChild(2).gameObject.activeSelf && !rightTile.transform.GetChild(3).gameObject.activeSelf) || (!rightTile.transform.GetChild(2).gameObject.activeSelf && rightTile.transform.GetChild(3).gameObject.activeSelf && !rightTile.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
             {
                 lockedPathArray.Add(row.ToString() + (column + 1).ToString());
-                LevelDesignController.Instance.SetColorOfColumnChilds(rightRow, 155, 155, 155, 255);
+                LevelDesignController.Instance.SetColorOfColumnChilds(rightTile, 155, 155, 155, 255);
             }
         }
         if (LevelDesignController.Instance.pathArray.Contains(row.ToString() + (column - 1).ToString()))
         {
-            if ((leftRow.transform.GetChild(2).gameObject.activeSelf && !leftRow.transform.GetChild(3).gameObject.activeSelf) || (!leftRow.transform.GetChild(2).gameObject.activeSelf && leftRow.transform.GetChild(3).gameObject.activeSelf && !leftRow.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
+            if ((leftTile.transform.GetChild(2).gameObject.activeSelf && !leftTile.transform.GetChild(3).gameObject.activeSelf) || (!leftTile.transform.GetChild(2).gameObject.activeSelf && leftTile.transform.GetChild(3).gameObject.activeSelf && !leftTile.transform.GetChild(3).gameObject.tag.Equals("Enemy")))
             {
                 lockedPathArray.Add(row.ToString() + (column - 1).ToString());
-                LevelDesignController.Instance.SetColorOfColumnChilds(leftRow, 155, 155, 155, 255);
+                LevelDesignController.Instance.SetColorOfColumnChilds(leftTile, 155, 155, 155, 255);
             }
         }
     }
@@ -412,40 +412,40 @@ public class GameMechanicController : MonoBehaviour
             int row = System.Convert.ToInt32(obj.transform.parent.parent.name.Substring(obj.transform.parent.parent.name.Length - 1, 1));
 
             //Columns that is available when object is clicked
-            GameObject lowerRow = LevelDesignController.Instance.GetGameObjectToColumn((row + 1), column);
-            GameObject upperRow = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
-            GameObject rightRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
-            GameObject leftRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
+            GameObject lowerTile = LevelDesignController.Instance.GetGameObjectToColumn((row + 1), column);
+            GameObject upperTile = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
+            GameObject rightTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
+            GameObject leftTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
 
             if (LevelDesignController.Instance.pathArray.Contains((row + 1).ToString() + column.ToString()))
             {
                 // A locked neighbour that turns out to be a revealed enemy is released and given
                 // back its full colour. Any other locked neighbour is greyed again.
-                if (LockedPathArrayContains(lowerRow))
+                if (LockedPathArrayContains(lowerTile))
                 {
-                    if (lowerRow.transform.GetChild(3).gameObject.activeSelf && lowerRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (lowerTile.transform.GetChild(3).gameObject.activeSelf && lowerTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Remove((row + 1).ToString() + column.ToString());
-                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerRow, 255, 255, 255, 255);
-                    }else if (lowerRow.transform.GetChild(3).gameObject.activeSelf && !lowerRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerTile, 255, 255, 255, 255);
+                    }else if (lowerTile.transform.GetChild(3).gameObject.activeSelf && !lowerTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerTile, 155, 155, 155, 255);
                     }
-                    else if (!lowerRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!lowerTile.transform.GetChild(3).gameObject.activeSelf)
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(lowerTile, 155, 155, 155, 255);
                     }
                 }
                 else
                 {
                     // An unlocked neighbour is locked if it holds a revealed non-enemy or has
                     // hidden content. A revealed enemy next to an enemy stays unlocked.
-                    if (lowerRow.transform.GetChild(3).gameObject.activeSelf && !lowerRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (lowerTile.transform.GetChild(3).gameObject.activeSelf && !lowerTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Add((row + 1).ToString() + column.ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row + 1, column), 155, 155, 155, 255);
                     }
-                    else if (!lowerRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!lowerTile.transform.GetChild(3).gameObject.activeSelf)
                     {
                         lockedPathArray.Add((row + 1).ToString() + column.ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row + 1, column), 155, 155, 155, 255);
@@ -454,29 +454,29 @@ public class GameMechanicController : MonoBehaviour
             }
             if (LevelDesignController.Instance.pathArray.Contains((row - 1).ToString() + column.ToString()))
             {
-                if (LockedPathArrayContains(upperRow))
+                if (LockedPathArrayContains(upperTile))
                 {
-                    if (upperRow.transform.GetChild(3).gameObject.activeSelf && upperRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (upperTile.transform.GetChild(3).gameObject.activeSelf && upperTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Remove((row - 1).ToString() + column.ToString());
-                        LevelDesignController.Instance.SetColorOfColumnChilds(upperRow, 255, 255, 255, 255);
-                    }else if (upperRow.transform.GetChild(3).gameObject.activeSelf && !upperRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                        LevelDesignController.Instance.SetColorOfColumnChilds(upperTile, 255, 255, 255, 255);
+                    }else if (upperTile.transform.GetChild(3).gameObject.activeSelf && !upperTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(upperRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(upperTile, 155, 155, 155, 255);
                     }
-                    else if (!upperRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!upperTile.transform.GetChild(3).gameObject.activeSelf)
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(upperRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(upperTile, 155, 155, 155, 255);
                     }
                 }
                 else
                 {
-                    if (upperRow.transform.GetChild(3).gameObject.activeSelf && !upperRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (upperTile.transform.GetChild(3).gameObject.activeSelf && !upperTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Add((row - 1).ToString() + column.ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column), 155, 155, 155, 255);
                     }
-                    else if (!upperRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!upperTile.transform.GetChild(3).gameObject.activeSelf)
                     {
                         lockedPathArray.Add((row - 1).ToString() + column.ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column), 155, 155, 155, 255);
@@ -485,29 +485,29 @@ public class GameMechanicController : MonoBehaviour
             }
             if (LevelDesignController.Instance.pathArray.Contains(row.ToString() + (column + 1).ToString()))
             {
-                if (LockedPathArrayContains(rightRow))
+                if (LockedPathArrayContains(rightTile))
                 {
-                    if (rightRow.transform.GetChild(3).gameObject.activeSelf && rightRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (rightTile.transform.GetChild(3).gameObject.activeSelf && rightTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Remove(row.ToString() + (column + 1).ToString());
-                        LevelDesignController.Instance.SetColorOfColumnChilds(rightRow, 255, 255, 255, 255);
-                    }else if(rightRow.transform.GetChild(3).gameObject.activeSelf && !rightRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                        LevelDesignController.Instance.SetColorOfColumnChilds(rightTile, 255, 255, 255, 255);
+                    }else if(rightTile.transform.GetChild(3).gameObject.activeSelf && !rightTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(rightRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(rightTile, 155, 155, 155, 255);
                     }
-                    else if (!rightRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!rightTile.transform.GetChild(3).gameObject.activeSelf)
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(rightRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(rightTile, 155, 155, 155, 255);
                     }
                 }
                 else
                 {
-                    if (rightRow.transform.GetChild(3).gameObject.activeSelf && !rightRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (rightTile.transform.GetChild(3).gameObject.activeSelf && !rightTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Add(row.ToString() + (column + 1).ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1), 155, 155, 155, 255);
                     }
-                    else if (!rightRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!rightTile.transform.GetChild(3).gameObject.activeSelf)
                     {
                         lockedPathArray.Add(row.ToString() + (column + 1).ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1), 155, 155, 155, 255);
@@ -516,29 +516,29 @@ public class GameMechanicController : MonoBehaviour
             }
             if (LevelDesignController.Instance.pathArray.Contains(row.ToString() + (column - 1).ToString()))
             {
-                if (LockedPathArrayContains(leftRow))
+                if (LockedPathArrayContains(leftTile))
                 {
-                    if (leftRow.transform.GetChild(3).gameObject.activeSelf && leftRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (leftTile.transform.GetChild(3).gameObject.activeSelf && leftTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Remove(row.ToString() + (column - 1).ToString());
-                        LevelDesignController.Instance.SetColorOfColumnChilds(leftRow, 255, 255, 255, 255);
-                    }else if (leftRow.transform.GetChild(3).gameObject.activeSelf && !leftRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                        LevelDesignController.Instance.SetColorOfColumnChilds(leftTile, 255, 255, 255, 255);
+                    }else if (leftTile.transform.GetChild(3).gameObject.activeSelf && !leftTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(leftRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(leftTile, 155, 155, 155, 255);
                     }
-                    else if (!leftRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!leftTile.transform.GetChild(3).gameObject.activeSelf)
                     {
-                        LevelDesignController.Instance.SetColorOfColumnChilds(leftRow, 155, 155, 155, 255);
+                        LevelDesignController.Instance.SetColorOfColumnChilds(leftTile, 155, 155, 155, 255);
                     }
                 }
                 else
                 {
-                    if (leftRow.transform.GetChild(3).gameObject.activeSelf && !leftRow.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
+                    if (leftTile.transform.GetChild(3).gameObject.activeSelf && !leftTile.transform.GetChild(3).gameObject.tag.Equals("Enemy"))
                     {
                         lockedPathArray.Add(row.ToString() + (column - 1).ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1), 155, 155, 155, 255);
                     }
-                    else if (!leftRow.transform.GetChild(3).gameObject.activeSelf)
+                    else if (!leftTile.transform.GetChild(3).gameObject.activeSelf)
                     {
                         lockedPathArray.Add(row.ToString() + (column - 1).ToString());
                         LevelDesignController.Instance.SetColorOfColumnChilds(LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1), 155, 155, 155, 255);
@@ -598,8 +598,8 @@ public class GameMechanicController : MonoBehaviour
     {
         for (int i = 0; i < movablePathArray.Count; i++)
         {
-            int row = System.Convert.ToInt32((string)movablePathArray[i].ToString().Substring(0, 1));
-            int column = System.Convert.ToInt32((string)movablePathArray[i].ToString().Substring(1, 1));
+            int row = System.Convert.ToInt32(movablePathArray[i].ToString().Substring(0, 1));
+            int column = System.Convert.ToInt32(movablePathArray[i].ToString().Substring(1, 1));
             if (!lockedPathArray.Contains(row.ToString() + column.ToString()))
             {
                 // The loop body does not depend on j, so the same colour is set four times.
@@ -693,16 +693,16 @@ public class GameMechanicController : MonoBehaviour
     /// </summary>
     public void CalculateMoves()
     {
-        int move = 0;
+        int totalDistance = 0;
         
         foreach (object dist in LevelDesignController.Instance.distancesOfObject)
         {
-            move += System.Convert.ToInt32(dist);
+            totalDistance += System.Convert.ToInt32(dist);
         }
         // Integer division: total distance divided by the number of filled cells, times 5. For
         // example, distances adding to 37 over 4 cells give 37/4 = 9, so 45 moves. An empty
         // filledPathArray throws DivideByZeroException.
-        Level.Instance.Moves = (move / LevelDesignController.Instance.filledPathArray.Count) * 5;
+        Level.Instance.Moves = (totalDistance / LevelDesignController.Instance.filledPathArray.Count) * 5;
         UIController.Instance.LoadMoves();
     }
 
@@ -951,50 +951,50 @@ public class GameMechanicController : MonoBehaviour
             AddMovablePaths(row, column);
 
             // Null checks are needed because a neighbour outside the grid may not exist.
-            GameObject lowerRow = LevelDesignController.Instance.GetGameObjectToColumn(row + 1, column);
-            GameObject upperRow = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
-            GameObject rightRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
-            GameObject leftRow = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
+            GameObject lowerTile = LevelDesignController.Instance.GetGameObjectToColumn(row + 1, column);
+            GameObject upperTile = LevelDesignController.Instance.GetGameObjectToColumn(row - 1, column);
+            GameObject rightTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column + 1);
+            GameObject leftTile = LevelDesignController.Instance.GetGameObjectToColumn(row, column - 1);
 
             ClickThePath(touchedObject);
 
             // A neighbour is opened only if its ivy is still showing, so tiles that are already
             // open are not counted or scored twice.
-            if(lowerRow != null && lowerRow.transform.GetChild(2).gameObject.activeSelf)
+            if(lowerTile != null && lowerTile.transform.GetChild(2).gameObject.activeSelf)
             {
-                lowerRow.transform.GetChild(2).gameObject.SetActive(false);
-                int lowerRow2 = System.Convert.ToInt32(lowerRow.transform.parent.name.Substring(lowerRow.transform.parent.name.Length - 1, 1));
-                int lowerColumn2 = System.Convert.ToInt32(lowerRow.name.Substring(lowerRow.name.Length - 1, 1));
-                AddMovablePaths(lowerRow2, lowerColumn2);
+                lowerTile.transform.GetChild(2).gameObject.SetActive(false);
+                int lowerRow = System.Convert.ToInt32(lowerTile.transform.parent.name.Substring(lowerTile.transform.parent.name.Length - 1, 1));
+                int lowerColumn = System.Convert.ToInt32(lowerTile.name.Substring(lowerTile.name.Length - 1, 1));
+                AddMovablePaths(lowerRow, lowerColumn);
 
-                ClickThePath(lowerRow);
+                ClickThePath(lowerTile);
             }
-            if (upperRow != null && upperRow.transform.GetChild(2).gameObject.activeSelf)
+            if (upperTile != null && upperTile.transform.GetChild(2).gameObject.activeSelf)
             {
-                upperRow.transform.GetChild(2).gameObject.SetActive(false);
-                int upperRow2 = System.Convert.ToInt32(upperRow.transform.parent.name.Substring(upperRow.transform.parent.name.Length - 1, 1));
-                int upperColumn2 = System.Convert.ToInt32(upperRow.name.Substring(upperRow.name.Length - 1, 1));
-                AddMovablePaths(upperRow2, upperColumn2);
+                upperTile.transform.GetChild(2).gameObject.SetActive(false);
+                int upperRow = System.Convert.ToInt32(upperTile.transform.parent.name.Substring(upperTile.transform.parent.name.Length - 1, 1));
+                int upperColumn = System.Convert.ToInt32(upperTile.name.Substring(upperTile.name.Length - 1, 1));
+                AddMovablePaths(upperRow, upperColumn);
 
-                ClickThePath(upperRow);
+                ClickThePath(upperTile);
             }
-            if (rightRow != null && rightRow.transform.GetChild(2).gameObject.activeSelf)
+            if (rightTile != null && rightTile.transform.GetChild(2).gameObject.activeSelf)
             {
-                rightRow.transform.GetChild(2).gameObject.SetActive(false);
-                int rightRow2 = System.Convert.ToInt32(rightRow.transform.parent.name.Substring(rightRow.transform.parent.name.Length - 1, 1));
-                int rightColumn2 = System.Convert.ToInt32(rightRow.name.Substring(rightRow.name.Length - 1, 1));
-                AddMovablePaths(rightRow2, rightColumn2);
+                rightTile.transform.GetChild(2).gameObject.SetActive(false);
+                int rightRow = System.Convert.ToInt32(rightTile.transform.parent.name.Substring(rightTile.transform.parent.name.Length - 1, 1));
+                int rightColumn = System.Convert.ToInt32(rightTile.name.Substring(rightTile.name.Length - 1, 1));
+                AddMovablePaths(rightRow, rightColumn);
 
-                ClickThePath(rightRow);
+                ClickThePath(rightTile);
             }
-            if (leftRow != null && leftRow.transform.GetChild(2).gameObject.activeSelf)
+            if (leftTile != null && leftTile.transform.GetChild(2).gameObject.activeSelf)
             {
-                leftRow.transform.GetChild(2).gameObject.SetActive(false);
-                int leftRow2 = System.Convert.ToInt32(leftRow.transform.parent.name.Substring(leftRow.transform.parent.name.Length - 1, 1));
-                int leftColumn2 = System.Convert.ToInt32(leftRow.name.Substring(leftRow.name.Length - 1, 1));
-                AddMovablePaths(leftRow2, leftColumn2);
+                leftTile.transform.GetChild(2).gameObject.SetActive(false);
+                int leftRow = System.Convert.ToInt32(leftTile.transform.parent.name.Substring(leftTile.transform.parent.name.Length - 1, 1));
+                int leftColumn = System.Convert.ToInt32(leftTile.name.Substring(leftTile.name.Length - 1, 1));
+                AddMovablePaths(leftRow, leftColumn);
 
-                ClickThePath(leftRow);
+                ClickThePath(leftTile);
             }
 
             if (Level.Instance.Mode == 2 && TutorialController.Instance.tutorial && TutorialController.Instance.step == 3)
