@@ -87,7 +87,7 @@ public class LevelDesignController : MonoBehaviour
 
 
             filledPathArray.Add(4.ToString() + 5.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(4), System.Convert.ToInt32(5), "ObjectImage",
+            ChangeObjectImage(4, 5, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
 
@@ -106,12 +106,12 @@ public class LevelDesignController : MonoBehaviour
             pathArray.Add(5.ToString() + 6.ToString());
 
             filledPathArray.Add(4.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(4), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(4, 6, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[1].imageName, false, true, Level.Instance.RequiredItems[1].tagName);
 
 
             filledPathArray.Add(3.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(3, 6, "ObjectImage",
                                          "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
 
@@ -132,17 +132,17 @@ public class LevelDesignController : MonoBehaviour
             pathArray.Add(5.ToString() + 7.ToString());
 
             filledPathArray.Add(3.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(3, 6, "ObjectImage",
                                          "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[2].imageName, false, true, Level.Instance.RequiredItems[2].tagName);
 
 
             filledPathArray.Add(3.ToString() + 7.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(7), "ObjectImage",
+            ChangeObjectImage(3, 7, "ObjectImage",
                                          "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
 
             filledPathArray.Add(5.ToString() + 7.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(5), System.Convert.ToInt32(7), "ObjectImage",
+            ChangeObjectImage(5, 7, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[1].imageName, false, true, Level.Instance.RequiredItems[1].tagName);
 
         }
@@ -164,11 +164,11 @@ public class LevelDesignController : MonoBehaviour
 
 
             filledPathArray.Add(2.ToString() + 5.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(2), System.Convert.ToInt32(5), "ObjectImage",
+            ChangeObjectImage(2, 5, "ObjectImage",
                                          "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[2].imageName, false, true, Level.Instance.RequiredItems[2].tagName);
 
             filledPathArray.Add(3.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(3, 6, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
 
@@ -198,16 +198,16 @@ public class LevelDesignController : MonoBehaviour
 
 
             filledPathArray.Add(3.ToString() + 2.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(2), "ObjectImage",
+            ChangeObjectImage(3, 2, "ObjectImage",
                                          "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
             filledPathArray.Add(4.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(4), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(4, 6, "ObjectImage",
                                         "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[1].imageName, false, true, Level.Instance.RequiredItems[1].tagName);
 
 
             filledPathArray.Add(2.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(2), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(2, 6, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[2].imageName, false, true, Level.Instance.RequiredItems[2].tagName);
 
 
@@ -237,17 +237,17 @@ public class LevelDesignController : MonoBehaviour
 
 
             filledPathArray.Add(3.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(3), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(3, 6, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[0].imageName, false, true, Level.Instance.RequiredItems[0].tagName);
 
 
             filledPathArray.Add(6.ToString() + 6.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(6), System.Convert.ToInt32(6), "ObjectImage",
+            ChangeObjectImage(6, 6, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[1].imageName, false, true, Level.Instance.RequiredItems[1].tagName);
 
 
             filledPathArray.Add(4.ToString() + 4.ToString());
-            ChangeObjectImage(System.Convert.ToInt32(4), System.Convert.ToInt32(4), "ObjectImage",
+            ChangeObjectImage(4, 4, "ObjectImage",
                                           "Sprites/LevelScene/Objects/", Level.Instance.RequiredItems[2].imageName, false, true, Level.Instance.RequiredItems[2].tagName);
 
         }
@@ -293,8 +293,8 @@ public class LevelDesignController : MonoBehaviour
 
         // The integer Random.Range leaves out its upper bound, so the +1 gives rows 1 to Row
         // inclusive. The column is picked the same way.
-        int row = System.Convert.ToInt32(Random.Range(1, Level.Instance.GetPlaygroundAreaValue(MatrixProperty.Row) + 1));
-        int column = System.Convert.ToInt32(Random.Range(1, Level.Instance.GetPlaygroundAreaValue(MatrixProperty.Column) + 1));
+        int row = Random.Range(1, Level.Instance.GetPlaygroundAreaValue(MatrixProperty.Row) + 1);
+        int column = Random.Range(1, Level.Instance.GetPlaygroundAreaValue(MatrixProperty.Column) + 1);
 
         Level.Instance.SetStartingPointValue(row, column);
 
@@ -303,14 +303,12 @@ public class LevelDesignController : MonoBehaviour
         for (int j = 0; j < totalPoint; j++)
         {
             // Picks a random tile already on the path and tries to grow from it.
-            string ls = SelectCenterPath();
+            string centerPoint = SelectCenterPath();
 
-            int centerRow = System.Convert.ToInt32(ls.Substring(0, 1));
-            int centerColumn = System.Convert.ToInt32(ls.Substring(1, 1));
+            int centerRow = System.Convert.ToInt32(centerPoint.Substring(0, 1));
+            int centerColumn = System.Convert.ToInt32(centerPoint.Substring(1, 1));
 
-            bool result = FindRandomPath(centerRow, centerColumn);
-
-            if (result == false)
+            if (!FindRandomPath(centerRow, centerColumn))
             {
                 // When the chosen tile has no free neighbour, this attempt does not count. The
                 // loop ends only after totalPoint - 1 tiles have been added.
@@ -326,14 +324,14 @@ public class LevelDesignController : MonoBehaviour
 
         foreach (string path in pathArray)
         {
-            int row1 = System.Convert.ToInt32(path.Substring(0, 1));
-            int column1 = System.Convert.ToInt32(path.Substring(1, 1));
+            int pathRow = System.Convert.ToInt32(path.Substring(0, 1));
+            int pathColumn = System.Convert.ToInt32(path.Substring(1, 1));
 
             for (int i = 0; i < Level.Instance.GetPlaygroundAreaValue(MatrixProperty.Column); i++)//Column sayısı kadar dön
             {
                 foreach (var go in sortedRowArray)
                 {
-                    if (go.name == "Row" + row1.ToString() && go.transform.GetChild(i).name == "Column" + column1.ToString())
+                    if (go.name == "Row" + pathRow.ToString() && go.transform.GetChild(i).name == "Column" + pathColumn.ToString())
                     {
                         go.transform.GetChild(i).gameObject.SetActive(true);
                         SetIvyColor(go.transform.GetChild(i).gameObject, 255, 255, 255, 140);
@@ -358,38 +356,38 @@ public class LevelDesignController : MonoBehaviour
     /// </summary>
     public void AddObjectsInPlayground()
     {
-        foreach (CollectableItem kl in Level.Instance.RequiredItems)
+        foreach (CollectableItem item in Level.Instance.RequiredItems)
         {
-            for (int i = 0; i < kl.totalAmount; i++)
+            for (int i = 0; i < item.totalAmount; i++)
             {
 
-                string go = string.Empty;
+                string point = string.Empty;
 
                 // With maxDistance set, the spot is counted back from the end of the path order by
                 // offset. Otherwise it is a random empty tile exactly minDistance steps from the
                 // start.
-                if (kl.maxDistance)
+                if (item.maxDistance)
                 {
-                    go = GetTheFurhestPoint(Level.Instance.GetStartingPointValue(MatrixProperty.Row),
-                 Level.Instance.GetStartingPointValue(MatrixProperty.Column), kl.maxDistance, kl.offset);
+                    point = GetTheFurhestPoint(Level.Instance.GetStartingPointValue(MatrixProperty.Row),
+                 Level.Instance.GetStartingPointValue(MatrixProperty.Column), item.maxDistance, item.offset);
                 }
                 else
                 {
-                    go = GetTheFurhestPoint(Level.Instance.GetStartingPointValue(MatrixProperty.Row),
-                    Level.Instance.GetStartingPointValue(MatrixProperty.Column), kl.minDistance);
+                    point = GetTheFurhestPoint(Level.Instance.GetStartingPointValue(MatrixProperty.Row),
+                    Level.Instance.GetStartingPointValue(MatrixProperty.Column), item.minDistance);
                 }
 
 
 
-                int row = System.Convert.ToInt32(go.Substring(0, 1));
-                int column = System.Convert.ToInt32(go.Substring(1, 1));
+                int row = System.Convert.ToInt32(point.Substring(0, 1));
+                int column = System.Convert.ToInt32(point.Substring(1, 1));
 
                 // The spot is recorded before the next pick, so IsThePointFull keeps two items
                 // from landing on the same tile.
                 filledPathArray.Add(row.ToString() + column.ToString());
 
-                ChangeObjectImage(System.Convert.ToInt32(row), System.Convert.ToInt32(column), "ObjectImage",
-                "Sprites/LevelScene/Objects/", kl.imageName, false, true, kl.tagName);
+                ChangeObjectImage(row, column, "ObjectImage",
+                "Sprites/LevelScene/Objects/", item.imageName, false, true, item.tagName);
 
             }
         }
@@ -484,8 +482,7 @@ public class LevelDesignController : MonoBehaviour
         {
             if (columnObject.transform.GetChild(i).name == "IvyImage")
             {
-                Image image;
-                image = columnObject.transform.GetChild(i).GetComponent<Image>();
+                Image image = columnObject.transform.GetChild(i).GetComponent<Image>();
                 if (image != null)
                 {
                     Color color = new Color32(R, G, B, A);
@@ -530,8 +527,7 @@ public class LevelDesignController : MonoBehaviour
     {
         for (int i = 0; i < 4; i++)
         {
-            Image image = null;
-            image = columnObject.transform.GetChild(i).GetComponent<Image>();
+            Image image = columnObject.transform.GetChild(i).GetComponent<Image>();
             if (image != null)
             {
                 Color color = image.color;
@@ -679,9 +675,7 @@ public class LevelDesignController : MonoBehaviour
         }
         else
         {
-            isFull = true;
-
-            return isFull;
+            return true;
         }
 
     }
@@ -726,67 +720,67 @@ public class LevelDesignController : MonoBehaviour
     /// </summary>
     public float FindDistance(int startRow, int startColumn, int destinationRow, int destinationColumn)
     {
-        int tempCloRow = startRow;
-        int tempCloColumn = startColumn;
+        int currentRow = startRow;
+        int currentColumn = startColumn;
         float straightMove = 0;
-        int a = 0;
+        int passes = 0;
         int breakValue = 5000;
 
-        while ((tempCloRow != destinationRow || tempCloColumn != destinationColumn))
+        while ((currentRow != destinationRow || currentColumn != destinationColumn))
         {
             // When the walk gets stuck, it stops after 5000 passes and returns 99 as a sentinel.
-            if (a > breakValue) { return 99; }
-            a++;
-            if (tempCloRow < destinationRow)
+            if (passes > breakValue) { return 99; }
+            passes++;
+            if (currentRow < destinationRow)
             {
-                if (pathArray.Contains((tempCloRow + 1).ToString() + tempCloColumn.ToString()))
+                if (pathArray.Contains((currentRow + 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow += 1;
+                    currentRow += 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains((tempCloRow - 1).ToString() + tempCloColumn.ToString()))
+                else if (pathArray.Contains((currentRow - 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow -= 1;
+                    currentRow -= 1;
                     straightMove++;
                 }
             }
-            else if (tempCloRow > destinationRow)
+            else if (currentRow > destinationRow)
             {
-                if (pathArray.Contains((tempCloRow - 1).ToString() + tempCloColumn.ToString()))
+                if (pathArray.Contains((currentRow - 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow -= 1;
+                    currentRow -= 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains((tempCloRow + 1).ToString() + tempCloColumn.ToString()))
+                else if (pathArray.Contains((currentRow + 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow += 1;
+                    currentRow += 1;
                     straightMove++;
                 }
             }
 
-            if (tempCloColumn < destinationColumn)
+            if (currentColumn < destinationColumn)
             {
-                if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn + 1).ToString()))
+                if (pathArray.Contains(currentRow.ToString() + (currentColumn + 1).ToString()))
                 {
-                    tempCloColumn += 1;
+                    currentColumn += 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn - 1).ToString()))
+                else if (pathArray.Contains(currentRow.ToString() + (currentColumn - 1).ToString()))
                 {
-                    tempCloColumn -= 1;
+                    currentColumn -= 1;
                     straightMove++;
                 }
             }
-            else if (tempCloColumn > destinationColumn)
+            else if (currentColumn > destinationColumn)
             {
-                if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn - 1).ToString()))
+                if (pathArray.Contains(currentRow.ToString() + (currentColumn - 1).ToString()))
                 {
-                    tempCloColumn -= 1;
+                    currentColumn -= 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn + 1).ToString()))
+                else if (pathArray.Contains(currentRow.ToString() + (currentColumn + 1).ToString()))
                 {
-                    tempCloColumn += 1;
+                    currentColumn += 1;
                     straightMove++;
                 }
             }
@@ -802,80 +796,80 @@ public class LevelDesignController : MonoBehaviour
     /// </summary>
     public float FindDistance2(int startRow, int startColumn, int destinationRow, int destinationColumn)
     {
-        int tempCloRow = startRow;
-        int tempCloColumn = startColumn;
+        int currentRow = startRow;
+        int currentColumn = startColumn;
         float straightMove = 0;
-        int a = 0;
+        int passes = 0;
         int breakValue = 5000;
 
-        while ((tempCloRow != destinationRow || tempCloColumn != destinationColumn))
+        while ((currentRow != destinationRow || currentColumn != destinationColumn))
         {
-            if (a > breakValue)
+            if (passes > breakValue)
             {
                 // When the walk has stalled in line with the target, it adds the remaining gap
                 // plus a penalty of 3. For example, 4 steps taken and a column gap of 2 gives 4 +
                 // 2 + 3 = 9.
-                if (tempCloRow == destinationRow)
+                if (currentRow == destinationRow)
                 {
-                    return straightMove + Mathf.Abs(tempCloColumn - destinationColumn) + 3f;
+                    return straightMove + Mathf.Abs(currentColumn - destinationColumn) + 3f;
                 }
-                else if (tempCloColumn == destinationColumn)
+                else if (currentColumn == destinationColumn)
                 {
-                    return straightMove + Mathf.Abs(tempCloRow - destinationRow) + 3f;
+                    return straightMove + Mathf.Abs(currentRow - destinationRow) + 3f;
                 }
                 else return 99;
             }
-            a++;
-            if (tempCloRow < destinationRow)
+            passes++;
+            if (currentRow < destinationRow)
             {
-                if (pathArray.Contains((tempCloRow + 1).ToString() + tempCloColumn.ToString()))
+                if (pathArray.Contains((currentRow + 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow += 1;
+                    currentRow += 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains((tempCloRow - 1).ToString() + tempCloColumn.ToString()))
+                else if (pathArray.Contains((currentRow - 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow -= 1;
+                    currentRow -= 1;
                     straightMove++;
                 }
             }
-            else if (tempCloRow > destinationRow)
+            else if (currentRow > destinationRow)
             {
-                if (pathArray.Contains((tempCloRow - 1).ToString() + tempCloColumn.ToString()))
+                if (pathArray.Contains((currentRow - 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow -= 1;
+                    currentRow -= 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains((tempCloRow + 1).ToString() + tempCloColumn.ToString()))
+                else if (pathArray.Contains((currentRow + 1).ToString() + currentColumn.ToString()))
                 {
-                    tempCloRow += 1;
+                    currentRow += 1;
                     straightMove++;
                 }
             }
 
-            if (tempCloColumn < destinationColumn)
+            if (currentColumn < destinationColumn)
             {
-                if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn + 1).ToString()))
+                if (pathArray.Contains(currentRow.ToString() + (currentColumn + 1).ToString()))
                 {
-                    tempCloColumn += 1;
+                    currentColumn += 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn - 1).ToString()))
+                else if (pathArray.Contains(currentRow.ToString() + (currentColumn - 1).ToString()))
                 {
-                    tempCloColumn -= 1;
+                    currentColumn -= 1;
                     straightMove++;
                 }
             }
-            else if (tempCloColumn > destinationColumn)
+            else if (currentColumn > destinationColumn)
             {
-                if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn - 1).ToString()))
+                if (pathArray.Contains(currentRow.ToString() + (currentColumn - 1).ToString()))
                 {
-                    tempCloColumn -= 1;
+                    currentColumn -= 1;
                     straightMove++;
                 }
-                else if (pathArray.Contains(tempCloRow.ToString() + (tempCloColumn + 1).ToString()))
+                else if (pathArray.Contains(currentRow.ToString() + (currentColumn + 1).ToString()))
                 {
-                    tempCloColumn += 1;
+                    currentColumn += 1;
                     straightMove++;
                 }
             }
@@ -968,7 +962,7 @@ public class LevelDesignController : MonoBehaviour
     /// </summary>
     public string FindLongestPath(int startRow, int startColumn, int offset)
     {
-        int last = 0;
+        int startIndex = 0;
         for (int i = 0; i < pathArray.Count; i++)
         {
             int row = System.Convert.ToInt32(pathArray[i].ToString().Substring(0, 1));
@@ -976,11 +970,11 @@ public class LevelDesignController : MonoBehaviour
 
             if (row == startRow && column == startColumn)
             {
-                last = i;
+                startIndex = i;
             }
         }
 
-        int[] dist = Dijkstra.DijkstraAlgorithm(CreateAdjacencyMatrixForDijkstra(pathArray), last, pathArray.Count);
+        int[] dist = Dijkstra.DijkstraAlgorithm(CreateAdjacencyMatrixForDijkstra(pathArray), startIndex, pathArray.Count);
 
         return pathArray[dist.Length - 1 - offset].ToString();
     }
@@ -1034,8 +1028,7 @@ public class LevelDesignController : MonoBehaviour
     /// </summary>
     public void SetTransparencyGameObject(GameObject obj, byte R, byte G, byte B, byte A)
     {
-        Image image;
-        image = obj.GetComponent<Image>();
+        Image image = obj.GetComponent<Image>();
         if (image != null)
         {
             Color color = new Color32(R, G, B, A);
@@ -1061,7 +1054,7 @@ public class LevelDesignController : MonoBehaviour
             {
                 // The shortest path is computed once for each empty tile, so the cost grows with
                 // path length times one Dijkstra run.
-                int fDistance = System.Convert.ToInt32(FindShortestPath(startRow, startColumn, row, column));
+                int fDistance = FindShortestPath(startRow, startColumn, row, column);
 
                 if (fDistance == distance)
                 {
@@ -1140,16 +1133,16 @@ public class LevelDesignController : MonoBehaviour
             {
                 rcString = new List<string>();
 
-                foreach (string pp in pathArray)
+                foreach (string path in pathArray)
                 {
-                    int rr = System.Convert.ToInt32(pp.Substring(0, 1));
-                    int cc = System.Convert.ToInt32(pp.Substring(1, 1));
+                    int pathRow = System.Convert.ToInt32(path.Substring(0, 1));
+                    int pathColumn = System.Convert.ToInt32(path.Substring(1, 1));
 
 
 
-                    if (!IsThePointFull(rr.ToString(), cc.ToString()) && pp != startRow.ToString() + startColumn.ToString())
+                    if (!IsThePointFull(pathRow.ToString(), pathColumn.ToString()) && path != startRow.ToString() + startColumn.ToString())
                     {
-                        rcString.Add(rr.ToString() + cc.ToString());
+                        rcString.Add(pathRow.ToString() + pathColumn.ToString());
                     }
                 }
                 int value = Random.Range(0, rcString.Count);
