@@ -312,7 +312,7 @@ public class DataSaveManager : MonoBehaviour
         }
         else
         {
-            MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = Localization.Instance.languageStrings["AUTH_FAILED"].Replace("\\n", "" + '\n');
+            MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = Localization.Instance.languageStrings["AUTH_FAILED"].Replace("\\n", "\n");
             MapUIManager.Instance.cloudProcess = false;
         }
     }
@@ -327,7 +327,7 @@ public class DataSaveManager : MonoBehaviour
         }
         else
         {
-            MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = Localization.Instance.languageStrings["AUTH_FAILED"].Replace("\\n", "" + '\n');
+            MapUIManager.Instance.cloudPopup.transform.Find("CloudInfo").GetComponent<Text>().text = Localization.Instance.languageStrings["AUTH_FAILED"].Replace("\\n", "\n");
             MapUIManager.Instance.cloudProcess = false;
         }
     }

@@ -17,7 +17,7 @@ public class LocaleText : MonoBehaviour
     {
         if (textObject != null && !string.IsNullOrEmpty(localizationKey) && Localization.Instance.languageStrings.ContainsKey(localizationKey))
         {
-            textObject.text = Localization.Instance.languageStrings[localizationKey].Replace("\\n", ""+'\n');
+            textObject.text = Localization.Instance.languageStrings[localizationKey].Replace("\\n", "\n");
         }
         else
         {

@@ -105,12 +105,12 @@ public class MapUIManager : MonoBehaviour
     public void FindLevelButtons()
     {
         int levelPointCounter = 0;
-        GameObject localObject = GameObject.Find("CheckPointFlag");
+        GameObject checkPointFlag = GameObject.Find("CheckPointFlag");
      
         for (int i = 1; i <= 50; i++)
         {
             GameObject localBackground = GameObject.Find("Background" + i);
-            if (localBackground != null && localObject != null)
+            if (localBackground != null && checkPointFlag != null)
             {
                 for (int j = 0; j < localBackground.transform.childCount; j++)
                 {
@@ -126,7 +126,7 @@ public class MapUIManager : MonoBehaviour
                             Vector3 pos = new Vector3(localBackground.transform.GetChild(j).position.x, 
                                 localBackground.transform.GetChild(j).position.y + 0.31f, 
                                 localBackground.transform.GetChild(j).position.z);
-                            Instantiate(localObject, pos, Quaternion.identity, localBackground.transform.GetChild(j));
+                            Instantiate(checkPointFlag, pos, Quaternion.identity, localBackground.transform.GetChild(j));
                         }
                         // The counter moves only for children named "Level", so other children do
                         // not shift the level numbering.
@@ -160,7 +160,7 @@ public class MapUIManager : MonoBehaviour
             heartFullText.SetActive(false);
             heartCountdownText.SetActive(true);
             heartText.GetComponent<Text>().text = "" + Game.Instance.Heart;
-            heartCountdownText.GetComponent<Text>().text = "" + timeText;
+            heartCountdownText.GetComponent<Text>().text = timeText;
         }
     }
 
@@ -373,10 +373,10 @@ public class MapUIManager : MonoBehaviour
             // why the shop is activated first.
             if (Game.Instance.StarterPackSold)
             {
-                GameObject localObject = GameObject.Find("GoldenPack");
-                if (localObject != null)
+                GameObject goldenPack = GameObject.Find("GoldenPack");
+                if (goldenPack != null)
                 {
-                    localObject.SetActive(false);
+                    goldenPack.SetActive(false);
                 }
             }
         }
@@ -444,7 +444,7 @@ public class MapUIManager : MonoBehaviour
             developerPopup.transform.Find("Booster2Input").GetComponent<InputField>().text = "" + Game.Instance.Booster2;
             developerPopup.transform.Find("Booster3Input").GetComponent<InputField>().text = "" + Game.Instance.Booster3;
             developerPopup.transform.Find("Booster4Input").GetComponent<InputField>().text = "" + Game.Instance.Booster4;
-            developerPopup.transform.Find("DebugText").GetComponent<Text>().text = "" + "Daily Reward: " + Game.Instance.LastDailyRewardTime;
+            developerPopup.transform.Find("DebugText").GetComponent<Text>().text = "Daily Reward: " + Game.Instance.LastDailyRewardTime;
             developerPopup.transform.Find("DebugText").GetComponent<Text>().text += "\n" + "Daily Reward Day: " + Game.Instance.DailyRewardDay;
             developerPopup.transform.Find("LanguageInput").GetComponent<InputField>().text = Localization.Instance.currentLanguage;
             developerPopup.SetActive(true);
@@ -588,8 +588,7 @@ public class MapUIManager : MonoBehaviour
                         if (!isFound)
                         {
                             // Cloning keeps the merged totals off the level's own item objects.
-                            CollectableItem newItem = (CollectableItem)requiredItem.Clone();
-                            requiredItems.Add(newItem);
+                            requiredItems.Add((CollectableItem)requiredItem.Clone());
                         }
                     }
                 }
@@ -955,7 +954,7 @@ public class MapUIManager : MonoBehaviour
             GameObject[] tickObjects = new GameObject[4];
             for (int i = 0; i < 4; i++)
             {
-                tickObjects[i] = dailyRewardPopup.transform.Find("Day" + (i + 1)).transform.Find("Tick").gameObject;
+                tickObjects[i] = dailyRewardPopup.transform.Find("Day" + (i + 1)).Find("Tick").gameObject;
                 tickObjects[i].SetActive(false);
             }
 
@@ -1102,7 +1101,7 @@ public class MapUIManager : MonoBehaviour
             {
                 countdownLevelPopup.transform.Find("StartGameButton").gameObject.SetActive(false);
                 countdownLevelPopup.transform.Find("Countdown").gameObject.SetActive(true);
-                countdownLevelPopup.transform.Find("Countdown").gameObject.transform.GetChild(0).GetComponent<Text>().text = GetCountdownLevelTime();
+                countdownLevelPopup.transform.Find("Countdown").GetChild(0).GetComponent<Text>().text = GetCountdownLevelTime();
             }
 
             SoundController.Instance.PlaySound(SoundController.Instance.popupSlide);

@@ -239,8 +239,8 @@ public class UIController : MonoBehaviour
                     // The two characters at positions 6 and 7 of imageName pick the basket sprite.
                     // For example, an imageName with "07" at those positions loads "basket07".
                     // Names shorter than 8 characters throw an exception.
-                    string level = collectableItems[i].imageName.Substring(6, 2);
-                    baskets[i].transform.GetChild(j).GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/LevelScene/Baskets/basket" + level);
+                    string objectNumber = collectableItems[i].imageName.Substring(6, 2);
+                    baskets[i].transform.GetChild(j).GetComponent<Image>().sprite = Resources.Load<Sprite>("Sprites/LevelScene/Baskets/basket" + objectNumber);
                 }
                 else if (baskets[i].transform.GetChild(j).name == "ItemAmount")
                 {
@@ -257,8 +257,8 @@ public class UIController : MonoBehaviour
 
         // Localized strings hold a literal backslash followed by n. This replaces each one with a
         // real line break.
-        levelFailedPopup.transform.Find("LevelText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_POPUP_HEADER"].Replace("\\n", string.Empty + '\n') + " " + Level.Instance.LevelID.ToString();
-        levelFailedPopup.transform.Find("ScoreText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_SCORE"].Replace("\\n", string.Empty + '\n') + " " + Level.Instance.Score.ToString();
+        levelFailedPopup.transform.Find("LevelText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_POPUP_HEADER"].Replace("\\n", "\n") + " " + Level.Instance.LevelID.ToString();
+        levelFailedPopup.transform.Find("ScoreText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_SCORE"].Replace("\\n", "\n") + " " + Level.Instance.Score.ToString();
 
         SoundController.Instance.StopBackgroundMusic();
         SoundController.Instance.PlaySound(SoundController.Instance.levelFailed);
@@ -270,8 +270,8 @@ public class UIController : MonoBehaviour
 
     public void ShowLevelCompleted()
     {
-        levelCompletedPopup.transform.Find("LevelText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_POPUP_HEADER"].Replace("\\n", string.Empty + '\n') + " " + Level.Instance.LevelID.ToString();
-        levelCompletedPopup.transform.Find("ScoreText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_SCORE"].Replace("\\n", string.Empty + '\n') + " " + Level.Instance.Score.ToString();
+        levelCompletedPopup.transform.Find("LevelText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_POPUP_HEADER"].Replace("\\n", "\n") + " " + Level.Instance.LevelID.ToString();
+        levelCompletedPopup.transform.Find("ScoreText").GetComponent<Text>().text = Localization.Instance.languageStrings["LEVEL_SCORE"].Replace("\\n", "\n") + " " + Level.Instance.Score.ToString();
 
         SoundController.Instance.StopBackgroundMusic();
         SoundController.Instance.PlaySound(SoundController.Instance.levelSuccess);
@@ -373,15 +373,15 @@ public class UIController : MonoBehaviour
 
         if (reason == GameOverReason.MOVE)
         {
-            offerPopup.transform.Find("InfoText").GetComponent<Text>().text = Localization.Instance.languageStrings["GAME_OVER_DESC_MOVE"].Replace("\\n", string.Empty + '\n');
-            offerPopup.transform.Find("OfferText").GetComponent<Text>().text = "x" + offerAmount.ToString() + " " + Localization.Instance.languageStrings["GAME_OVER_OFFER_MOVE"].Replace("\\n", string.Empty + '\n');
-            offerPopup.transform.Find("ContinueButton").transform.Find("OfferPriceText").GetComponent<Text>().text = offerPrice.ToString();
+            offerPopup.transform.Find("InfoText").GetComponent<Text>().text = Localization.Instance.languageStrings["GAME_OVER_DESC_MOVE"].Replace("\\n", "\n");
+            offerPopup.transform.Find("OfferText").GetComponent<Text>().text = "x" + offerAmount.ToString() + " " + Localization.Instance.languageStrings["GAME_OVER_OFFER_MOVE"].Replace("\\n", "\n");
+            offerPopup.transform.Find("ContinueButton").Find("OfferPriceText").GetComponent<Text>().text = offerPrice.ToString();
         }
         else if (reason == GameOverReason.HEART)
         {
-            offerPopup.transform.Find("InfoText").GetComponent<Text>().text = Localization.Instance.languageStrings["GAME_OVER_DESC_HEART"].Replace("\\n", string.Empty + '\n');
-            offerPopup.transform.Find("OfferText").GetComponent<Text>().text = "x" + offerAmount.ToString() + " " + Localization.Instance.languageStrings["GAME_OVER_OFFER_HEART"].Replace("\\n", string.Empty + '\n');
-            offerPopup.transform.Find("ContinueButton").transform.Find("OfferPriceText").GetComponent<Text>().text = offerPrice.ToString();
+            offerPopup.transform.Find("InfoText").GetComponent<Text>().text = Localization.Instance.languageStrings["GAME_OVER_DESC_HEART"].Replace("\\n", "\n");
+            offerPopup.transform.Find("OfferText").GetComponent<Text>().text = "x" + offerAmount.ToString() + " " + Localization.Instance.languageStrings["GAME_OVER_OFFER_HEART"].Replace("\\n", "\n");
+            offerPopup.transform.Find("ContinueButton").Find("OfferPriceText").GetComponent<Text>().text = offerPrice.ToString();
         }
 
         SoundController.Instance.PlaySound(SoundController.Instance.popupSlide);
