@@ -418,14 +418,14 @@ public class LevelGeneratorWithDifficulty : MonoBehaviour
 	/// </summary>
 	public string[] SelectObjects(int itemNumber, int enemyNumber)
 	{
-		string[] object_nums = new string[]{"Tomato", "Pepper", "Strawberry", "Carrot", "Corn", "Wheat", "Apple", "Blueberry", "Eggplant"};
+		string[] fruitNames = new string[]{"Tomato", "Pepper", "Strawberry", "Carrot", "Corn", "Wheat", "Apple", "Blueberry", "Eggplant"};
 		string[] selectedObject = new string[3];
 
 		// Draws three fruit kinds, possibly repeated, so one level's goals use at most three
 		// kinds, and entries in the result may duplicate.
 		for (int i = 0; i < 3; i++) 
         {
-			selectedObject[i] = object_nums[Random.Range(0, object_nums.Length)];
+			selectedObject[i] = fruitNames[Random.Range(0, fruitNames.Length)];
 		}
 
 		string[] items = new string[itemNumber + enemyNumber];
